@@ -1,0 +1,13 @@
+namespace Pelteria.Dto
+{
+    public class BaseRequestDto
+    {
+        public BaseRequestDto()
+        {
+        }
+    }
+    internal class BaseResponseDto
+    {
+        public string Message { get; set; }
+    }
+}

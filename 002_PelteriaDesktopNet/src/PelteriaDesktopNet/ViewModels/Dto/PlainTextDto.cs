@@ -1,0 +1,7 @@
+namespace Pelteria.Dto
+{
+    public class PlainTextDto
+    {
+        public string Value { get; set; }
+    }
+}

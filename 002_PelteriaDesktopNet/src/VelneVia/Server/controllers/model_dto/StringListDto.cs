@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Pelteria.NetCore.Dto
+{
+    public class StringListDto
+    {
+        public List<string> Value { get; set; }
+    }
+}

@@ -1,0 +1,67 @@
+using TellaRix.TextProcessing.Model;
+using System.Collections.Generic;
+
+namespace TellaRix.TextProcessing
+{
+    public static class CorrelationExtractor
+    {
+        public static List<Correlation> BuildCorrelationList(WordsAndPositionsArray wordsAndPositionsCache, string textToCompare, int wordsEqualToIncludeAsSuspect)
+        {
+            if (wordsAndPositionsCache == null)
+                return new List<Correlation>(); //текст пуст
+
+            var wordsAndPositions = WordsAndPositionsArray.FromText(textToCompare, createIndexes: false); //максимально упрощаем текст, но не сортируем слова
+            return BuildCorrelationList(wordsAndPositionsCache, wordsAndPositions, wordsEqualToIncludeAsSuspect);
+        }
+        public static List<Correlation> BuildCorrelationList(string textMain, string textToCompare, int NMinWordsSeq)
+        {
+            var wordsAndPositionsWithIndexesMain = WordsAndPositionsArray.FromText(textMain); //максимально упрощаем текст, но не сортируем слова
+            var wordsAndPositionsWithoutIndexesFound = WordsAndPositionsArray.FromText(textToCompare, createIndexes: false); //максимально упрощаем текст, но не сортируем слова
+            return BuildCorrelationList(wordsAndPositionsWithIndexesMain, wordsAndPositionsWithoutIndexesFound, NMinWordsSeq);
+        }
+        internal static List<Correlation> BuildCorrelationList(WordsAndPositionsArray wordsAndPositionsWithIndexesMain,
+            WordsAndPositionsArray wordsAndPositionsWithoutIndexesFound, int NMinWordsSeq)
+        {
+            List<Correlation> CorrelationsList = new List<Correlation>(8);
+            for (int i = 0; i < wordsAndPositionsWithoutIndexesFound.wordTuples.Length; i++)
+            {
+                WordTuple wordDown = wordsAndPositionsWithoutIndexesFound.wordTuples[i];
+                if (wordDown == null) break;
+                if (wordsAndPositionsWithIndexesMain.wordPos.TryGetValue(wordDown.TextHash, out var indxes))
+                {
+                    for (int j = 0; j < indxes.Item1; j++)
+                    {
+                        var pos = indxes.Item2[j];
+                        var ip = pos; var ih = i;
+                        int len = 2;
+                        WordTuple wordDownS = wordDown; WordTuple wordUpS = wordsAndPositionsWithIndexesMain.wordTuples[pos];
+                        while (true)
+                        {
+                            ih++; ip++;
+                            if (ih >= wordsAndPositionsWithoutIndexesFound.wordTuples.Length || ip < 0
+                                                                                           || ip >= wordsAndPositionsWithIndexesMain.wordTuples.Length) break;
+                            WordTuple wordDn = wordsAndPositionsWithoutIndexesFound.wordTuples[ih];
+                            if (wordDn == null || !wordDn.Equals(wordsAndPositionsWithIndexesMain.wordTuples[ip])) break;
+                            wordDownS = wordDn; wordUpS = wordsAndPositionsWithIndexesMain.wordTuples[ip];
+                            len++; i = ih;
+                        }
+                        if (len >= NMinWordsSeq)
+                        {
+                            var sus = new Correlation()
+                            {
+                                id = CorrelationsList.Count + 1,
+                                DocTextPosStart = wordsAndPositionsWithIndexesMain.wordTuples[pos].Idx,
+                                DocTextPosEnd = wordUpS.IdxEnd,
+                                FoundTextPosStart = wordDown.Idx,
+                                FoundTextPosEnd = wordDownS.IdxEnd,
+                                Level = Correlation.CorrelationLevel.Hard_DirectComparison
+                            };
+                            CorrelationsList.Add(sus);
+                        }
+                    }
+                }
+            }
+            return CorrelationsList;
+        }
+    }
+}
