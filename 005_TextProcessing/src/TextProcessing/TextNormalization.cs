@@ -34,7 +34,7 @@ namespace TellaRix.TextProcessing
             }
 
             string linelngths = String.Join(",", lngths);
-            double detectedColumnWidth = MathUtils.Mode(lngths.ToArray(), binSize: 10);
+            double detectedColumnWidth = MathUtils.Mode(lngths.ToArray(), percentToAverage: 10);
 
             // merge lines
             int skipper = 1; // cicles to ignore the lines nulled with existing line
@@ -115,7 +115,7 @@ namespace TellaRix.TextProcessing
             }
 
             // Estimated column width: mode-ish via MathUtils.Mode.
-            double estimatedColumnWidth = MathUtils.Mode(lengths.ToArray(), binSize: 10);
+            double estimatedColumnWidth = MathUtils.Mode(lengths.ToArray(), percentToAverage: 10);
 
             int skipper = 1;
 

@@ -1,0 +1,9 @@
+namespace TellaRix.TextProcessing.Analyzer.Enumerators
+{
+    public enum Languages
+    {
+        ptBR,
+        enUS,
+        esES
+    }
+}

@@ -1,0 +1,82 @@
+using TellaRix.TextProcessing;
+using TellaRix.TextProcessing.Model;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class TextProcessingTests
+    {
+        private static readonly HunspellDictionaryService Hunspell = new HunspellDictionaryService();
+
+        private const string Filler = "This line of the paragraph is long enough to count for the column width";
+
+        [Fact]
+        public void FixBrokenText5_JoinsHyphenatedWordsAcrossLines()
+        {
+            var broken = "The committee reviewed the docu-\nments that were submitted by the stu-\ndents during the last academic semester\nand found several passages copied.";
+
+            var fixedText = TextNormalization.FixBrokenText5(broken, Hunspell);
+
+            Assert.Equal("The committee reviewed the documents that were submitted by the students during the last academic semester and found several passages copied.", fixedText);
+        }
+
+        [Theory]
+        // the joined word exists in the dictionary
+        [InlineData(Filler + " and its exam-\nple goes on here", Filler + " and its example goes on here")]
+        // not a word, but the next line starts lower-case
+        [InlineData(Filler + " and its xqzw-\nbrtq goes on here", Filler + " and its xqzwbrtq goes on here")]
+        // not a word and the next line starts upper-case: the hyphen stays
+        [InlineData(Filler + " and its xqzw-\nBrtq goes on here", Filler + " and its xqzw-\nBrtq goes on here")]
+        public void FixBrokenText4_MergesHyphenOnlyForWordsOrLowerCase(string text, string expected)
+        {
+            Assert.Equal(expected.Replace("\n", Environment.NewLine), TextNormalization.FixBrokenText4(text, Hunspell));
+        }
+
+        [Theory]
+        [InlineData(Filler + " and then\nINTRODUCTION TO THE SUBJECT")]
+        [InlineData(Filler + " and then\n- a list item that goes on for a while")]
+        [InlineData(Filler + " and then\n2. a numbered item that goes on for a while")]
+        public void FixBrokenText4_NeverMergesHeadingsOrListMarkers(string text)
+        {
+            Assert.Equal(text.Replace("\n", Environment.NewLine), TextNormalization.FixBrokenText4(text, Hunspell));
+        }
+
+        [Fact]
+        public void CorrelationExtractor_FindsCopiedPassage()
+        {
+            var document = "Plagiarism detection compares a suspicious text with a collection of source documents and reports them.";
+            var text = "In my essay I wrote that plagiarism detection compares a suspicious text with a collection of source documents, which is true.";
+
+            var found = Assert.Single(CorrelationExtractor.BuildCorrelationList(document, text, 5));
+
+            Assert.Equal("Plagiarism detection compares a suspicious text with a collection of source documents", document[found.DocTextPosStart..found.DocTextPosEnd]);
+            Assert.Equal("plagiarism detection compares a suspicious text with a collection of source documents", text[found.FoundTextPosStart..found.FoundTextPosEnd]);
+            Assert.Equal(Correlation.CorrelationLevel.Hard_DirectComparison, found.Level);
+            Assert.Empty(CorrelationExtractor.BuildCorrelationList(document, "Nothing here is shared with the other text at all.", 5));
+        }
+
+        [Fact]
+        public void TextSimilarity_GivesTheShareOfWordPairsFoundInTheOtherText()
+        {
+            var main = WordsAndPositionsArray.FromText("one two three four five");
+            var mainWithoutIndexes = WordsAndPositionsArray.FromText("one two three four five", createIndexes: false);
+
+            Assert.Equal(50, TextSimilarityCalculator.CalcPercentageFirstTextThatContainsInTheSecondText(main, "one two three and more"));
+            Assert.Equal(50, TextSimilarityCalculator.CalcPercentageFirstTextThatContainsInTheSecondText(mainWithoutIndexes, "one two three and more"));
+            Assert.Equal(100, TextSimilarityCalculator.CalcPercentageFirstTextThatContainsInTheSecondText("two three", "one two three four"));
+        }
+
+        [Fact]
+        public void CyrillicToLatin_TurnsLookAlikeLettersIntoLatin()
+        {
+            // "Ореn техt" is written with Cyrillic letters that look like Latin ones
+            Assert.Equal("Open text", CyrillicToLatinConverter.Convert("\u041e\u0440\u0435n \u0442\u0435\u0445t"));
+        }
+
+        [Fact]
+        public void TextNormalizer_DropsRepeatedLinesAndExtraBlankLines()
+        {
+            Assert.Equal("first\n\nsecond\n", TextProcessor.TextNormalizer("  first  \r\nfirst\n\n\n\n\nsecond", maxEmptyLinesAllowed: 1));
+        }
+    }
+}
