@@ -9,7 +9,6 @@ namespace SelmeRex.Protocol
     using global::System.Diagnostics.CodeAnalysis;
     using global::System.Text.Json;
     using global::System.Text.Json.Serialization;
-    using global::System.Text.Json.Serialization.Converters;
     using global::System.Text.Json.Serialization.Metadata;
 
     public sealed partial class HostJsonContext : JsonSerializerContext

@@ -2,7 +2,6 @@ using SelmeRex.Protocol;
 using System;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using System.Text.Json.Serialization.Converters;
 using System.Text.Json.Serialization.Metadata;
 
 namespace SelmeRex.Protocol
