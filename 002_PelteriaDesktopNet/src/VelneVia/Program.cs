@@ -79,28 +79,28 @@ namespace Pelteria.NetCore
                 }
             }
 
+            // The Kestrel API must be running
+            Task.Run(() =>
+            {
+                try
+                {
+                    KestrelCreateHostBuilder(args).Build().Run();
+                    CefManager.StopMessageLoop();
+                }
+                catch (IOException)
+                {
+                    SystemUtil.OpenBrowser(url);
+                    CefManager.ShutdownCef();
+                    Environment.Exit(1);
+                }
+            });
+
             if (CefManager.IsUsingChromely)
             {
                 StartChromely(args);
             }
             else
             {
-                // The Kestrel API must be running
-                Task.Run(() =>
-                {
-                    try
-                    {
-                        KestrelCreateHostBuilder(args).Build().Run();
-                        CefManager.StopMessageLoop();
-                    }
-                    catch (IOException)
-                    {
-                        SystemUtil.OpenBrowser(url);
-                        CefManager.ShutdownCef();
-                        Environment.Exit(1);
-                    }
-                });
-
                 // Blocking until all CEF windows are closed
                 CefManager.RunMessageLoop();
                 CefManager.ShutdownCef();

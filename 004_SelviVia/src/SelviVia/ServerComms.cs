@@ -108,7 +108,7 @@ namespace Pelteria.HostServices
                     {
                         logger.Log(
                             "PelteriaHostConsumer.Start: " + ex.Message + "\n" + ex.StackTrace,
-                            LogLevel.ERROR);
+                            LogLevel.Error);
                         Thread.Sleep(500);
                     }
                 }
@@ -183,7 +183,7 @@ namespace Pelteria.HostServices
                             string message =
                                 $"PelteriaHost hard timeout after {hardTimeout}ms; cancellation requested; " +
                                 $"uuid={tr.Uid}; active={Volatile.Read(ref activeTasks)}; queue={TaskQueue.Count}/{maxQueuedTasks}; url={tr.RequestDto?.Url}";
-                            logger?.Log(message, LogLevel.WARN);
+                            logger?.Log(message, LogLevel.Warning);
                             tr.Cancel();
                             hardTimeoutEscalationTimer = new Timer(__ =>
                             {
@@ -195,7 +195,7 @@ namespace Pelteria.HostServices
                                     string stuckMessage =
                                         $"PelteriaHost task did not stop within 10000ms after cancellation; " +
                                         $"uuid={tr.Uid}; active={Volatile.Read(ref activeTasks)}; queue={TaskQueue.Count}/{maxQueuedTasks}; url={tr.RequestDto?.Url}";
-                                    logger?.Log(stuckMessage, LogLevel.ERROR);
+                                    logger?.Log(stuckMessage, LogLevel.Error);
                                     CompleteHardTimedOutTask(tr, stuckMessage);
                                     hardTimeoutHandler?.Invoke(stuckMessage);
                                     if (terminateProcessAfterHardTimeout)
@@ -213,7 +213,7 @@ namespace Pelteria.HostServices
                     }
                     catch (Exception ex)
                     {
-                        logger.Log(ex.Message, LogLevel.DEBUG);
+                        logger.Log(ex.Message, LogLevel.Debug);
                         responseData = new ResponseData("", ex.Message);
                     }
                     finally
@@ -233,7 +233,7 @@ namespace Pelteria.HostServices
             {
                 logger.Log(
                     "PelteriaHostConsumer.ProcessAsync: " + ex.Message + "\n" + ex.StackTrace,
-                    LogLevel.ERROR);
+                    LogLevel.Error);
                 FinishTask(tr, new ResponseData("", ex.Message));
                 Interlocked.Decrement(ref activeTasks);
                 taskSlots.Release();
@@ -364,7 +364,7 @@ namespace Pelteria.HostServices
             else if (request.Url.StartsWith("config://"))
             {
                 var configDto = PelteriaHostUtils.DecodeObject<PelteriaHostConfigDto>(request.ExtraData!)!;
-                logger.Log("Extractors configured: " + request.ExtraData, LogLevel.DEBUG);
+                logger.Log("Extractors configured: " + request.ExtraData, LogLevel.Debug);
                 DocumentParser.TextExtractorSettingsLoader.ApplyCustomTextExtractors(configDto.CustomTextExtractors);
                 responseData = new ResponseData("ok", "");
             }

@@ -33,6 +33,20 @@ namespace Pelteria.NetCore.KestrelApi
 
         public IConfiguration Configuration { get; }
 
+        public void ConfigureServices(IServiceCollection services)
+        {
+            services.AddControllers()
+                .AddJsonOptions(opt =>
+                {
+                    opt.JsonSerializerOptions.DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull;
+                    opt.JsonSerializerOptions.PropertyNamingPolicy = null;
+                });
+            services.AddApiVersioning(o => o.AssumeDefaultVersionWhenUnspecified = true);
+            services.AddSwaggerGen(c => c.SwaggerDoc("v1", new OpenApiInfo { Title = "Pelteria API", Version = "v1" }));
+            services.AddCors();
+            services.AddSpaStaticFiles(c => c.RootPath = "dist");
+        }
+
         public void Configure(IApplicationBuilder app, IWebHostEnvironment env, IHostApplicationLifetime hostApplicationLifetime)
         {
             app.UseApiVersioning();

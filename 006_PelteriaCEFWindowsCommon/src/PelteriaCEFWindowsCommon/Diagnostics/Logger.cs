@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using System.Text;
-using Pelteria.Paths;
+using static Pelteria.Paths;
 using static Pelteria.Diagnostics.Logger;
 
 #nullable disable

@@ -1,6 +1,6 @@
 using System.Collections.Concurrent;
 using System.Text;
-using Pelteria.Paths;
+using static Pelteria.Paths;
 
 #nullable disable
 

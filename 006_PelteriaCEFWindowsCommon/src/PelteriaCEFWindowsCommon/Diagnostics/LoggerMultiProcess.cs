@@ -1,4 +1,4 @@
-using Pelteria.Paths;
+using static Pelteria.Paths;
 using static Pelteria.Diagnostics.Logger;
 
 namespace Pelteria.Diagnostics

@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Text;
-using Pelteria.Paths;
+using static Pelteria.Paths;
 
 #nullable disable
 

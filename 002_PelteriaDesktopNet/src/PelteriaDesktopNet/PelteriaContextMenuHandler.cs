@@ -1,0 +1,6 @@
+namespace Xilium.CefGlue.Demo.Browser
+{
+    internal sealed class PelteriaContextMenuHandler : CefContextMenuHandler
+    {
+    }
+}

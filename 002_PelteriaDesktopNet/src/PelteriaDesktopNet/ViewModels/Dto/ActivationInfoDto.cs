@@ -1,0 +1,7 @@
+namespace Pelteria.Dto
+{
+    public class ActivationInfoDto
+    {
+        public string SerialKey { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Pelteria.Dto
+{
+    public class ResultConfigDto
+    {
+        public int? MinOccurrencesToIncludeInReport { get; set; }
+    }
+}
