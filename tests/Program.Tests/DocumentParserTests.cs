@@ -14,6 +14,7 @@ using Xunit;
 
 namespace Program.Tests
 {
+    [Collection("Program")]
     public class DocumentParserTests
     {
         private const string First = "Plágio acadêmico é grave.";

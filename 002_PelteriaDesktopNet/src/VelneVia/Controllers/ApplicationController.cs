@@ -37,6 +37,7 @@ namespace Pelteria.NetCore.KestrelApi
         public ActionResult<string> SaveSettings([FromBody] SettingsUser settingsUser)
         {                       
             settingsService.Save(settingsUser);
+            AppSession.AnalysisSession?.UpdateLocalFolderToRepository(settingsUser.LocalSearchIndexFolders);
             return "ok";
         }
 
