@@ -34,6 +34,7 @@ namespace Pelteria.NetCore
             var analysisTask = AnalysisTask.OfText(startAnalysisDto.Content);
             analysisTask.FileFullPath = startAnalysisDto.FilePath;
             CurrentStartedAnalysis = startAnalysisDto;
+            analysisTasksToRun.Add(analysisTask);
             analyzerDBService.StartRunAnalysisTaskList(new List<AnalysisTask>() { analysisTask }, AnalyzerEventCallback);
             return analysisTask;
         }
@@ -157,7 +158,7 @@ namespace Pelteria.NetCore
         }
         internal TextComparisonDto CompareWith(Guid analysisUuid, string url)
         {
-            var task = GetAnalysisTask(analysisUuid);
+            var task = analysisUuid == Guid.Empty && CurrentStartedAnalysis != null ? AnalysisTask.OfText(CurrentStartedAnalysis.Content) : GetAnalysisTask(analysisUuid);
             return analyzerDBService.CompareWith(task, url);
         }
 

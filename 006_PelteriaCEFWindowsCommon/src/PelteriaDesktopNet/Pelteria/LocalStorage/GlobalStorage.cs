@@ -73,6 +73,21 @@ namespace Pelteria.LocalStorage
             }
         }
 
+        /// <summary>The indexed documents: each file's path and text.</summary>
+        public List<(string Path, string Content)> GetDocuments()
+        {
+            var result = new List<(string, string)>();
+            Use(connection =>
+            {
+                using var command = connection.CreateCommand();
+                command.CommandText = "SELECT path, content FROM documents";
+                using var reader = command.ExecuteReader();
+                while (reader.Read())
+                    result.Add((reader.GetString(0), reader.GetString(1)));
+            });
+            return result;
+        }
+
         private static IEnumerable<string> Folders()
         {
             return (GlobalParameters.Config?.LocalSearchIndexFolders ?? new List<string>()).Where(Directory.Exists);

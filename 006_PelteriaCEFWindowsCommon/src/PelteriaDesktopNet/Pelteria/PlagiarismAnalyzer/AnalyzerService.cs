@@ -1,43 +1,196 @@
+using Pelteria.Diagnostics;
 using Pelteria.Dto;
+using Pelteria.HostServices;
+using Pelteria.LocalStorage;
+using Pelteria.NetCore;
+using Pelteria.NetCore.Dto;
+using Pelteria.PlagiarismAnalyzer.Persistence;
 using Pelteria.Util;
+using TellaRix;
+using TellaRix.TextProcessing;
+using TellaRix.TextProcessing.Model;
+using static Pelteria.PlagiarismAnalyzer.AnalyzerEventInfo;
 
 namespace Pelteria.PlagiarismAnalyzer
 {
-    /// <summary>Runs analyses in the background and keeps their results.</summary>
+    /// <summary>
+    /// Runs analyses in the background: the text is compared with the sources that the settings ask for
+    /// (the documents of the local index, ...), each source kept with its passages, share and inclusion.
+    /// </summary>
     public class AnalyzerService
     {
+        /// <summary>How many words in a row make a passage.</summary>
+        private const int MinWordsInPassage = 5;
+
+        private readonly AnalysisService analysisService = ServiceLocator.Default.Get<AnalysisService>();
+
         public bool IsRunning { get; private set; }
 
         public AbortHandler Abort { get; private set; } = new AbortHandler();
 
         public void StartRunAnalysisTaskList(List<AnalysisTask> tasks, Action<AnalyzerEventInfo> callback)
         {
-            throw new NotImplementedException("issue 8");
+            if (IsRunning)
+                throw new ApplicationException(GlobalResources.AnalysisIsRunning);
+            IsRunning = true;
+            var abort = Abort = new AbortHandler();
+            tasks = tasks.ToList();
+            Task.Run(() =>
+            {
+                try
+                {
+                    foreach (var task in tasks.TakeWhile(_ => !abort.IsAborting))
+                        Run(task, abort, callback);
+                }
+                catch (Exception e)
+                {
+                    Logger.Log(e, "AnalyzerService");
+                    callback(new AnalyzerEventInfo() { InfoType = EventType.InterruptionMessageUpdate, Data = e.Message });
+                }
+                finally
+                {
+                    IsRunning = false;
+                    callback(new AnalyzerEventInfo() { AnalysisTask = tasks.LastOrDefault(), InfoType = EventType.AnalysisUpdated, Data = "" });
+                }
+            });
+        }
+
+        private void Run(AnalysisTask task, AbortHandler abort, Action<AnalyzerEventInfo> callback)
+        {
+            void Report(EventType type, string data) => callback(new AnalyzerEventInfo() { AnalysisTask = task, InfoType = type, Data = data });
+
+            var settings = GlobalParameters.Config;
+            task.Status = AnalysisExecutionStatus.Running;
+            task.StartTime = DateTime.Now;
+            task.EndTime = null;
+            var analysis = task.Analysis = new Analysis()
+            {
+                Config = new AnalysisSettingsDto()
+                {
+                    SearchLocalFolders = settings.SearchLocalFolders,
+                    SearchInternet = settings.SearchInternet,
+                    EnableAIDetection = settings.EnableAIDetection
+                },
+                Result = new AnalysisResult() { Text = task.Content }
+            };
+            var words = WordsAndPositionsArray.FromText(task.Content);
+
+            if (analysis.Config.SearchLocalFolders)
+            {
+                RunStep(analysis, AnalysisStats.AnalysisSteps.CompareLocalDocuments, () =>
+                {
+                    Report(EventType.StatusMessageUpdate, "Comparing with the local documents");
+                    var documents = GlobalStorage.IndexManagerWorker.GetDocuments();
+                    for (int i = 0; i < documents.Count && !abort.IsAborting; i++)
+                    {
+                        Report(EventType.LocalProgress, (i * 100 / documents.Count).ToString());
+                        AddSource(analysis.Result, Compare(task.Content, words, documents[i].Path, Path.GetFileName(documents[i].Path), documents[i].Content));
+                    }
+                    Report(EventType.LocalProgress, "100");
+                });
+            }
+
+            analysis.SuspicionsPercent = analysis.Result.ComputeSuspicionsPercent();
+            task.EndTime = DateTime.Now;
+            task.Status = AnalysisExecutionStatus.Stopped;
+            Report(EventType.StatusMessageUpdate, abort.IsAborting ? "Analysis aborted" : $"Analysis finished: {analysis.SuspicionsPercent}% suspicious");
+            analysisService.Save(task);
+        }
+
+        private static void RunStep(Analysis analysis, AnalysisStats.AnalysisSteps step, Action run)
+        {
+            analysis.Stats.StepsStatus[step] = AnalysisStats.AnalysisStepsStatus.Running;
+            try
+            {
+                run();
+                analysis.Stats.StepsStatus[step] = AnalysisStats.AnalysisStepsStatus.Completed;
+            }
+            catch (Exception e)
+            {
+                Logger.Log(e, "AnalyzerService " + step);
+                analysis.Stats.StepsStatus[step] = AnalysisStats.AnalysisStepsStatus.Failed;
+            }
+        }
+
+        private static void AddSource(AnalysisResult result, AnalysisSource source)
+        {
+            if (source.Passages.Count > 0)
+            {
+                lock (result.Sources)
+                    result.Sources.Add(source);
+            }
+        }
+
+        /// <summary>The passages of the text found in a source, and the share of the text's word pairs that the source holds.</summary>
+        internal static AnalysisSource Compare(string text, WordsAndPositionsArray words, string url, string title, string sourceText)
+        {
+            return new AnalysisSource()
+            {
+                Url = url,
+                Title = title,
+                Percent = TextSimilarityCalculator.CalcPercentageFirstTextThatContainsInTheSecondText(words, sourceText),
+                Passages = CorrelationExtractor.BuildCorrelationList(words, sourceText, MinWordsInPassage).Select(c => new AnalysisPassage()
+                {
+                    Start = c.DocTextPosStart,
+                    End = Math.Min(c.DocTextPosEnd, text.Length),
+                    Text = text[c.DocTextPosStart..Math.Min(c.DocTextPosEnd, text.Length)],
+                    SourceText = sourceText[c.FoundTextPosStart..Math.Min(c.FoundTextPosEnd, sourceText.Length)]
+                }).ToList()
+            };
+        }
+
+        /// <summary>A web page's text: HTML as text, a PDF or office file through the extractors.</summary>
+        internal static string FetchPageText(string url, CancellationToken cancellationToken)
+        {
+            using var httpRequester = new PelteriaHostHttpRequester(Logger.Default);
+            var request = new PelteriaHostRequestDto() { Url = url, TimeOut = 30000, TimeOutPageDownload = 30000, TimeOutFileDownload = 60000, MaxDownloadSize = 20000000 };
+            var response = new PelteriaHostUrlCatcher(httpRequester, Logger.Default, Logger.CrashMarker).GetStringFromUrl(request, cancellationToken, false);
+            if (response.HasError)
+                throw new ApplicationException(response.Erro);
+            return response.Data ?? "";
         }
 
         public TextComparisonDto CompareWith(AnalysisTask task, string url)
         {
-            throw new NotImplementedException("issue 8");
+            var source = Compare(task.Content, WordsAndPositionsArray.FromText(task.Content), url, url, FetchPageText(url, AppLifetime.Token));
+            return new TextComparisonDto() { Url = url, Percent = source.Percent, Passages = source.Passages };
         }
 
         public void UpdateResultInclusion(AnalysisTask task, string url, bool mustInclude)
         {
-            throw new NotImplementedException("issue 8");
+            foreach (var source in task.Analysis.Result.Sources.Where(s => s.Url == url))
+                source.Include = mustInclude;
+            task.Analysis.SuspicionsPercent = task.Analysis.Result.ComputeSuspicionsPercent();
+            analysisService.Save(task);
         }
 
         public void UpdateConfig(AnalysisTask task, int? minOccurrencesToIncludeInReport)
         {
-            throw new NotImplementedException("issue 8");
+            if (minOccurrencesToIncludeInReport.HasValue)
+                task.Analysis.Result.MinOccurrencesToIncludeInReport = minOccurrencesToIncludeInReport.Value;
+            task.Analysis.SuspicionsPercent = task.Analysis.Result.ComputeSuspicionsPercent();
+            analysisService.Save(task);
         }
 
         public AnalysisResultDto GetResultWebVersion(AnalysisTask task)
         {
-            throw new NotImplementedException("issue 8");
+            if (task == null)
+                return null;
+            var result = task.Analysis?.Result;
+            return new AnalysisResultDto()
+            {
+                AnalysisUuid = task.Uuid.ToString(),
+                AnalysisStatus = task.Status,
+                SuspicionsPercent = task.Analysis?.SuspicionsPercent,
+                MinOccurrencesToIncludeInReport = result?.MinOccurrencesToIncludeInReport,
+                AIDetectionStatus = result?.AIDetectionStatus,
+                Sources = result?.Sources
+            };
         }
 
         public AnalysisResult GetResultDesktopVersion(AnalysisTask task)
         {
-            throw new NotImplementedException("issue 8");
+            return task?.Analysis?.Result;
         }
     }
 }
