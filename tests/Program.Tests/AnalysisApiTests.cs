@@ -87,7 +87,7 @@ namespace Program.Tests
         {
             using var host = ApiHost.Start();
             var client = host.GetTestClient();
-            await IndexDocuments(client, Enumerable.Range(0, 400).ToDictionary(i => $"doc{i}.txt", i => string.Concat(Enumerable.Repeat(Other + " " + i, 30))));
+            await IndexDocuments(client, Enumerable.Range(0, 40).ToDictionary(i => $"doc{i}.txt", i => string.Concat(Enumerable.Repeat(Other + " " + i, 1500))));
 
             var started = await client.PostAsJsonAsync("api/analysis/start", new { Content = Essay });
             (await client.PostAsync("api/analysis/abort", null)).EnsureSuccessStatusCode();
@@ -101,6 +101,24 @@ namespace Program.Tests
                     break;
             }
             Assert.Equal("Analysis aborted", state.GetProperty("StatusMessage").GetString());
+        }
+
+        [Fact]
+        public async Task Compare_GivesThePassagesTheStartedAnalysisSharesWithAPage()
+        {
+            var pages = Directory.CreateTempSubdirectory("pelteria-pages").FullName;
+            File.WriteAllText(Path.Combine(pages, "history.html"), "<html><body><h1>History</h1><p>" + Source + "</p></body></html>");
+            await using var server = PelteriaServer.StandIn.Build(new[] { "--urls", "http://127.0.0.1:0", "--pages", pages });
+            await server.StartAsync();
+            using var host = ApiHost.Start();
+            var client = host.GetTestClient();
+            await RunAnalysis(client, Essay);
+
+            var response = await client.PostAsJsonAsync("api/analysis/compare", new { Value = server.Urls.First() + "/pages/history.html" });
+
+            var comparison = await response.Content.ReadFromJsonAsync<JsonElement>();
+            Assert.Contains("The industrial revolution began in Britain", Assert.Single(comparison.GetProperty("Passages").EnumerateArray()).GetProperty("Text").GetString());
+            Assert.True(comparison.GetProperty("Percent").GetDouble() > 20);
         }
 
         [Fact]

@@ -82,6 +82,14 @@ namespace Pelteria.HostServices
         public int HostMaxQueuedTasks { get; set; }
     }
 
+    /// <summary>A message to the host sub-program (one line of JSON): Command "enqueue" with Request, "collect", "cancel" with Uuid, or "end".</summary>
+    public class PelteriaHostCommandDto
+    {
+        public string Command { get; set; } = string.Empty;
+        public PelteriaHostRequestDto? Request { get; set; }
+        public string? Uuid { get; set; }
+    }
+
     /// <summary>The host's configuration (config://): which text extractor serves which file extension.</summary>
     public class PelteriaHostConfigDto
     {

@@ -11,6 +11,7 @@ namespace Pelteria.Dto
         public double? SuspicionsPercent { get; set; }
         public int? MinOccurrencesToIncludeInReport { get; set; }
         public AIDetectionService.AIDetectionStatusEnum? AIDetectionStatus { get; set; }
+        public double? AIProbability { get; set; }
         public List<AnalysisSource> Sources { get; set; }
     }
 }

@@ -200,7 +200,7 @@ namespace Pelteria.LocalStorage
                 connection.Open();
                 using (var create = connection.CreateCommand())
                 {
-                    create.CommandText = "CREATE VIRTUAL TABLE IF NOT EXISTS documents USING fts5(path UNINDEXED, modified UNINDEXED, content)";
+                    create.CommandText = "PRAGMA journal_mode=WAL; CREATE VIRTUAL TABLE IF NOT EXISTS documents USING fts5(path UNINDEXED, modified UNINDEXED, content)";
                     create.ExecuteNonQuery();
                 }
                 action(connection);

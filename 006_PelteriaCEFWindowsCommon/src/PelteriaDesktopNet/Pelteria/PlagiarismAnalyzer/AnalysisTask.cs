@@ -65,6 +65,7 @@ namespace Pelteria.PlagiarismAnalyzer
         public List<AnalysisSource> Sources { get; set; } = new List<AnalysisSource>();
         public int MinOccurrencesToIncludeInReport { get; set; } = 1;
         public Services.AIDetectionService.AIDetectionStatusEnum AIDetectionStatus { get; set; }
+        public double? AIProbability { get; set; }
 
         /// <summary>The sources that count: included, with at least the minimum number of passages.</summary>
         public IEnumerable<AnalysisSource> ReportedSources()

@@ -1,3 +1,4 @@
+using Pelteria.Communication;
 using Pelteria.Diagnostics;
 using Pelteria.Dto;
 using Pelteria.HostServices;
@@ -5,7 +6,11 @@ using Pelteria.LocalStorage;
 using Pelteria.NetCore;
 using Pelteria.NetCore.Dto;
 using Pelteria.PlagiarismAnalyzer.Persistence;
+using Pelteria.PlagiarismAnalyzer.SearchEngines;
+using Pelteria.PlagiarismAnalyzer.Services;
 using Pelteria.Util;
+using System.Net;
+using System.Text.RegularExpressions;
 using TellaRix;
 using TellaRix.TextProcessing;
 using TellaRix.TextProcessing.Model;
@@ -15,12 +20,17 @@ namespace Pelteria.PlagiarismAnalyzer
 {
     /// <summary>
     /// Runs analyses in the background: the text is compared with the sources that the settings ask for
-    /// (the documents of the local index, ...), each source kept with its passages, share and inclusion.
+    /// (the documents of the local index, the pages that the search engines find on the web), each source kept
+    /// with its passages, share and inclusion; and the AI-detection service's answer.
     /// </summary>
     public class AnalyzerService
     {
         /// <summary>How many words in a row make a passage.</summary>
         private const int MinWordsInPassage = 5;
+
+        /// <summary>The web is searched with the first words of at most MaxQueries sentences.</summary>
+        private const int MaxQueries = 10;
+        private const int WordsInQuery = 8;
 
         private readonly AnalysisService analysisService = ServiceLocator.Default.Get<AnalysisService>();
 
@@ -90,11 +100,83 @@ namespace Pelteria.PlagiarismAnalyzer
                 });
             }
 
+            if (analysis.Config.SearchInternet)
+            {
+                RunStep(analysis, AnalysisStats.AnalysisSteps.SearchWeb, () => SearchWeb(task, words, abort, Report));
+            }
+
+            if (analysis.Config.EnableAIDetection && !abort.IsAborting)
+            {
+                RunStep(analysis, AnalysisStats.AnalysisSteps.AIDetection, () =>
+                {
+                    Report(EventType.AIProgress, "0");
+                    new AIDetectionService().Detect(analysis.Result, AppLifetime.Token);
+                    Report(EventType.AIProgress, "100");
+                });
+            }
+
             analysis.SuspicionsPercent = analysis.Result.ComputeSuspicionsPercent();
             task.EndTime = DateTime.Now;
             task.Status = AnalysisExecutionStatus.Stopped;
             Report(EventType.StatusMessageUpdate, abort.IsAborting ? "Analysis aborted" : $"Analysis finished: {analysis.SuspicionsPercent}% suspicious");
             analysisService.Save(task);
+        }
+
+        /// <summary>Asks each search engine for the first words of the text's sentences, then compares the pages found.</summary>
+        private static void SearchWeb(AnalysisTask task, WordsAndPositionsArray words, AbortHandler abort, Action<EventType, string> report)
+        {
+            report(EventType.StatusMessageUpdate, "Searching the web");
+            var queries = Queries(task.Content);
+            var engines = SEManager.Engines;
+            var urls = new List<string>();
+            using (var http = new HttpRequestAsync2(Logger.Default))
+            {
+                int done = 0;
+                foreach (var (query, engine) in queries.SelectMany(q => engines.Select(e => (q, e))))
+                {
+                    if (abort.IsAborting)
+                        return;
+                    report(EventType.WebProgress, (50 * done++ / (queries.Count * engines.Count)).ToString());
+                    var response = http.DoRequest(new RequestData(30000) { Method = HttpMethod.Get, Url = engine.UrlTemplate.Replace("{query}", Uri.EscapeDataString(query)) }, AppLifetime.Token, null);
+                    if (response.HasError)
+                    {
+                        Logger.Log("Search engine " + engine.Name + ": " + response.Erro);
+                        continue;
+                    }
+                    foreach (Match m in Regex.Matches(response.Data ?? "", engine.ResultLinkPattern))
+                    {
+                        string link = UrlNormalizer.DecodeUrl(WebUtility.HtmlDecode(m.Groups["url"].Value));
+                        if (UrlNormalizer.IsValid(link, out bool isFile) && !isFile && !urls.Contains(link))
+                            urls.Add(link);
+                    }
+                }
+            }
+
+            for (int i = 0; i < urls.Count && !abort.IsAborting; i++)
+            {
+                report(EventType.WebProgress, (50 + 50 * i / urls.Count).ToString());
+                try
+                {
+                    AddSource(task.Analysis.Result, Compare(task.Content, words, urls[i], urls[i], FetchPageText(urls[i], AppLifetime.Token)));
+                }
+                catch (Exception e)
+                {
+                    Logger.Log("Page not compared: " + urls[i] + ": " + e.Message);
+                }
+            }
+            report(EventType.WebProgress, "100");
+        }
+
+        /// <summary>The first words of the text's sentences that have enough of them.</summary>
+        private static List<string> Queries(string text)
+        {
+            return text.Split(TextUtils.SentenceSeparatorChars)
+                .Select(s => Regex.Matches(s, @"\w+").Select(m => m.Value).ToList())
+                .Where(w => w.Count >= MinWordsInPassage)
+                .Select(w => string.Join(" ", w.Take(WordsInQuery)))
+                .Distinct()
+                .Take(MaxQueries)
+                .ToList();
         }
 
         private static void RunStep(Analysis analysis, AnalysisStats.AnalysisSteps step, Action run)
@@ -184,6 +266,7 @@ namespace Pelteria.PlagiarismAnalyzer
                 SuspicionsPercent = task.Analysis?.SuspicionsPercent,
                 MinOccurrencesToIncludeInReport = result?.MinOccurrencesToIncludeInReport,
                 AIDetectionStatus = result?.AIDetectionStatus,
+                AIProbability = result?.AIProbability,
                 Sources = result?.Sources
             };
         }
