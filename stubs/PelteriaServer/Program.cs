@@ -25,13 +25,15 @@ namespace PelteriaServer
                 new { activated = false, message = "This serial key is not valid (licence server stand-in: it refuses every key)." },
                 statusCode: StatusCodes.Status403Forbidden));
 
-            // The search engine: the pages of the folder that hold every word of the query, as result links.
+            // The search engine: the pages of the folder that hold at least three quarters of the query's words, most first, as result links.
             app.MapGet("/search", (string q, HttpRequest request) =>
             {
                 var words = Words(q);
-                var links = Directory.Exists(pages)
-                    ? Directory.EnumerateFiles(pages).Where(f => words.Count > 0 && words.IsSubsetOf(Words(File.ReadAllText(f))))
-                    : Enumerable.Empty<string>();
+                var links = (Directory.Exists(pages) ? Directory.EnumerateFiles(pages) : Enumerable.Empty<string>())
+                    .Select(f => (File: f, Found: words.Count(Words(File.ReadAllText(f)).Contains)))
+                    .Where(p => words.Count > 0 && p.Found * 4 >= words.Count * 3)
+                    .OrderByDescending(p => p.Found)
+                    .Select(p => p.File);
                 var html = string.Concat(links.Select(f =>
                     $"<a class=\"result\" href=\"{request.Scheme}://{request.Host}/pages/{Uri.EscapeDataString(Path.GetFileName(f))}\">{WebUtility.HtmlEncode(Path.GetFileName(f))}</a>\n"));
                 return Results.Content("<html><body>\n" + html + "</body></html>", "text/html");

@@ -5,7 +5,7 @@ namespace Pelteria.DocumentParser
 {
     /// <summary>
     /// Old Word files (.doc) through a converter run as a process that writes the text to its output:
-    /// Paths.Def.DocToTextExecutable where that file exists, else antiword or catdoc (Debian packages), whichever is on PATH.
+    /// Paths.Def.DocToTextExecutable where that file exists, else catdoc or antiword (Debian packages), the first on PATH (antiword refuses very short files).
     /// </summary>
     public static class DocExtractor
     {
@@ -36,13 +36,13 @@ namespace Pelteria.DocumentParser
             if (File.Exists(Paths.Def.DocToTextExecutable))
                 return new ProcessStartInfo(Paths.Def.DocToTextExecutable) { ArgumentList = { path } };
 
-            var antiword = FindOnPath("antiword");
-            if (antiword != null) // -w 0: a paragraph on one line
-                return new ProcessStartInfo(antiword) { ArgumentList = { "-w", "0", "-m", "UTF-8.txt", path } };
-
             var catdoc = FindOnPath("catdoc");
             if (catdoc != null) // -w: no wrapping
                 return new ProcessStartInfo(catdoc) { ArgumentList = { "-w", "-d", "utf-8", path } };
+
+            var antiword = FindOnPath("antiword");
+            if (antiword != null) // -w 0: a paragraph on one line
+                return new ProcessStartInfo(antiword) { ArgumentList = { "-w", "0", "-m", "UTF-8.txt", path } };
 
             throw new FileNotFoundException("No converter for .doc files: install antiword or catdoc");
         }
