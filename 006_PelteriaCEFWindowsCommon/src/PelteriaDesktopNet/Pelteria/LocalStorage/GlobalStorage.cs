@@ -18,6 +18,7 @@ namespace Pelteria.LocalStorage
     public class IndexManagerWorker
     {
         private readonly object dbLock = new object();
+        private bool tableCreated;
         private readonly List<FileSystemWatcher> watchers = new List<FileSystemWatcher>();
         private CancellationToken token;
 
@@ -198,10 +199,12 @@ namespace Pelteria.LocalStorage
                 Directory.CreateDirectory(Paths.Def.LocalFTSDatabaseFolder);
                 using var connection = new SqliteConnection("Data Source=" + Paths.Def.DefaultLocalFTSDatabase);
                 connection.Open();
-                using (var create = connection.CreateCommand())
+                if (!tableCreated)
                 {
+                    using var create = connection.CreateCommand();
                     create.CommandText = "PRAGMA journal_mode=WAL; CREATE VIRTUAL TABLE IF NOT EXISTS documents USING fts5(path UNINDEXED, modified UNINDEXED, content)";
                     create.ExecuteNonQuery();
+                    tableCreated = true;
                 }
                 action(connection);
             }

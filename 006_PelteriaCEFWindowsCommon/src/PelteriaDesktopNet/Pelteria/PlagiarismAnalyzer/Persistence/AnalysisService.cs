@@ -7,6 +7,7 @@ namespace Pelteria.PlagiarismAnalyzer.Persistence
     public class AnalysisService
     {
         private readonly object dbLock = new object();
+        private bool tableCreated;
 
         public void Save(AnalysisTask task)
         {
@@ -56,11 +57,13 @@ namespace Pelteria.PlagiarismAnalyzer.Persistence
             {
                 using var connection = new SqliteConnection("Data Source=" + Paths.Def.DefaultLocalAnalysisDatabase);
                 connection.Open();
-                using (var create = connection.CreateCommand())
+                if (!tableCreated)
                 {
+                    using var create = connection.CreateCommand();
                     create.CommandText = "CREATE TABLE IF NOT EXISTS analyses (uuid TEXT PRIMARY KEY, file_full_path TEXT, original_file_name TEXT, " +
                                          "status INTEGER, start_time TEXT, end_time TEXT, analysis TEXT)";
                     create.ExecuteNonQuery();
+                    tableCreated = true;
                 }
                 action(connection);
             }
