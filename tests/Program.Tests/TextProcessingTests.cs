@@ -27,6 +27,8 @@ namespace Program.Tests
         [InlineData(Filler + " and its xqzw-\nbrtq goes on here", Filler + " and its xqzwbrtq goes on here")]
         // not a word and the next line starts upper-case: the hyphen stays
         [InlineData(Filler + " and its xqzw-\nBrtq goes on here", Filler + " and its xqzw-\nBrtq goes on here")]
+        // the next line is one word that runs to its end
+        [InlineData(Filler + " and its xqzw-\nbrtq", Filler + " and its xqzwbrtq")]
         public void FixBrokenText4_MergesHyphenOnlyForWordsOrLowerCase(string text, string expected)
         {
             Assert.Equal(expected.Replace("\n", Environment.NewLine), TextNormalization.FixBrokenText4(text, Hunspell));
@@ -42,6 +44,54 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FixBrokenText5_KeepsParagraphsApartAtABlankLine()
+        {
+            Assert.Equal("The first paragraph ends here.\nThe second one starts after a blank line.",
+                TextNormalization.FixBrokenText5("The first paragraph ends here.\n\nThe second one starts after a blank line.", Hunspell).Replace(Environment.NewLine, "\n"));
+        }
+
+        [Fact]
+        public void MathUtils_Mode_GivesTheMostFrequentValueOfAShortList()
+        {
+            Assert.Equal(42, TellaRix.Util.MathUtils.Mode(new[] { 42, 42, 50 }));
+        }
+
+        [Fact]
+        public void IterateWords_StopWhenAbortedAndDropAShortLastWord()
+        {
+            var found = new List<string>();
+            TextUtils.IterateWords("first second third", (w, _, _) => found.Add(w), () => found.Count == 1);
+            TextUtils.IterateWordTuples("one two three four", (w, _, _) => found.Add(w), () => found.Count == 2);
+            TextUtils.IterateWordTuplesEx("one two three four", (w, _, _) => found.Add(w), () => found.Count == 3);
+            Assert.Equal(new[] { "first", "one two", "one two" }, found);
+
+            found.Clear();
+            TextUtils.IterateWords("hello a", (w, _, _) => found.Add(w), minCharsPerWord: 2);
+            TextUtils.IterateWordTuples("hello world a", (w, _, _) => found.Add(w), minCharsPerWord: 2);
+            TextUtils.IterateWordTuplesEx("hello world a", (w, _, _) => found.Add(w), minCharsPerWord: 2);
+            Assert.Equal(new[] { "hello", "hello world", "hello world" }, found);
+        }
+
+        [Fact]
+        public void TextUtils_HashesAndChecksKeepTheirInput()
+        {
+            // the upper half of the 64-bit hash is the first half's hash, whatever the sign of the second half's
+            foreach (var text in new[] { "plagiarism", "detection", "source", "documents", "compares" })
+                Assert.Equal(TextUtils.GetHashCode(text[..(text.Length / 2)]), (int)(TextUtils.GetHashCodeInt64(text) >> 32));
+            Assert.False(TextUtils.DetectValidUTF8(""));
+            Assert.True(TextUtils.DetectValidUTF8("plain text of a document"));
+        }
+
+        [Fact]
+        public void MovingAverage_KeepsAZeroAsTheMinimum()
+        {
+            var average = new TellaRix.Util.MovingAverage();
+            average.Add(0);
+            average.Add(5);
+            Assert.Equal(0, average.MinFound);
+        }
+
+        [Fact]
         public void CorrelationExtractor_FindsCopiedPassage()
         {
             var document = "Plagiarism detection compares a suspicious text with a collection of source documents and reports them.";
@@ -53,6 +103,8 @@ namespace Program.Tests
             Assert.Equal("plagiarism detection compares a suspicious text with a collection of source documents", text[found.FoundTextPosStart..found.FoundTextPosEnd]);
             Assert.Equal(Correlation.CorrelationLevel.Hard_DirectComparison, found.Level);
             Assert.Empty(CorrelationExtractor.BuildCorrelationList(document, "Nothing here is shared with the other text at all.", 5));
+            // a passage found twice in the document is found at both places
+            Assert.Equal(2, CorrelationExtractor.BuildCorrelationList("alpha beta gamma and then alpha beta gamma", "alpha beta gamma", 3).Count);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace TellaRix.Util
 
             foreach (var group in ourLifeIsModed)
             {
-                if (cont >= gren)
+                if (count > 0 && cont >= gren)
                     break;
                 else
                 {

@@ -23,7 +23,7 @@ namespace TellaRix.Util
                 Total += value;
 
                 if (value > MaxFound) MaxFound = value;
-                if (MinFound == 0 || value < MinFound) MinFound = value;
+                if (Count == 1 || value < MinFound) MinFound = value;
             }
         }
 

@@ -27,12 +27,13 @@ namespace TellaRix.TextProcessing
             {
                 WordTuple wordDown = wordsAndPositionsWithoutIndexesFound.wordTuples[i];
                 if (wordDown == null) break;
+                int iStart = i;
                 if (wordsAndPositionsWithIndexesMain.wordPos.TryGetValue(wordDown.TextHash, out var indxes))
                 {
                     for (int j = 0; j < indxes.Item1; j++)
                     {
                         var pos = indxes.Item2[j];
-                        var ip = pos; var ih = i;
+                        var ip = pos; var ih = iStart;
                         int len = 2;
                         WordTuple wordDownS = wordDown; WordTuple wordUpS = wordsAndPositionsWithIndexesMain.wordTuples[pos];
                         while (true)
@@ -43,7 +44,7 @@ namespace TellaRix.TextProcessing
                             WordTuple wordDn = wordsAndPositionsWithoutIndexesFound.wordTuples[ih];
                             if (wordDn == null || !wordDn.Equals(wordsAndPositionsWithIndexesMain.wordTuples[ip])) break;
                             wordDownS = wordDn; wordUpS = wordsAndPositionsWithIndexesMain.wordTuples[ip];
-                            len++; i = ih;
+                            len++; if (ih > i) i = ih;
                         }
                         if (len >= NMinWordsSeq)
                         {

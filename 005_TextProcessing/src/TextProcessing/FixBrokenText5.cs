@@ -234,8 +234,8 @@ namespace TellaRix.TextProcessing
                 }
 
                 bool currentIsShort = current.WordCount <= 2 && current.ContentWidth < metrics.WidthJoinThreshold * 0.5 && !largeVerticalGap;
-                if (nextIsShort || currentIsShort || (!largeVerticalGap && alignedLeft && current.WordCount > 3 && next.WordCount > 3
-                    && current.ContentWidth >= metrics.WidthJoinThreshold * 0.85))
+                if (!string.IsNullOrWhiteSpace(current.Text) && (nextIsShort || currentIsShort || (!largeVerticalGap && alignedLeft && current.WordCount > 3 && next.WordCount > 3
+                    && current.ContentWidth >= metrics.WidthJoinThreshold * 0.85)))
                 {
                     TrimTrailingWhitespace(builder);
                     if (builder.Length > 0)

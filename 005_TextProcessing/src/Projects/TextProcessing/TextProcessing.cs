@@ -78,13 +78,18 @@ namespace TellaRix.TextProcessing
                     newWord = false;
                 }
 
-                if (newWord && abort != null)
+                if (abort != null)
                 {
                     if (abort())
                     {
                         break;
                     }
                 }
+            }
+
+            if (builder.Length < minCharsPerWord)
+            {
+                builder.Clear();
             }
 
             if (!string.IsNullOrEmpty(previousWords[0]) && builder.Length > 0)
@@ -150,13 +155,18 @@ namespace TellaRix.TextProcessing
                     newWord = false;
                 }
 
-                if (newWord && abort != null)
+                if (abort != null)
                 {
                     if (abort())
                     {
                         break;
                     }
                 }
+            }
+
+            if (builder.Length < minCharsPerWord)
+            {
+                builder.Clear();
             }
 
             if (prevStr.Length > 0 && builder.Length > 0)
@@ -217,13 +227,18 @@ namespace TellaRix.TextProcessing
                     newWord = false;
                 }
 
-                if (newWord && abort != null)
+                if (abort != null)
                 {
                     if (abort())
                     {
                         break;
                     }
                 }
+            }
+
+            if (builder.Length < minCharsPerWord)
+            {
+                builder.Clear();
             }
 
             if (builder.Length > 0)
@@ -803,7 +818,7 @@ namespace TellaRix.TextProcessing
             string firstHalf = input.Substring(0, input.Length / 2);
             string secondHalf = input.Substring(input.Length / 2);
 
-            return ((long)GetHashCode(firstHalf) << 32) | GetHashCode(secondHalf);
+            return ((long)GetHashCode(firstHalf) << 32) | (uint)GetHashCode(secondHalf);
         }
 
         public static long GetHashCodeInt642(string input)
@@ -923,7 +938,7 @@ namespace TellaRix.TextProcessing
                 }
             }
 
-            return "";
+            return sb.ToString();
         }
 
         public static string FixBrokenText2(string text)
@@ -1210,7 +1225,7 @@ namespace TellaRix.TextProcessing
                 }
             }
 
-            return (sp + us) / (decimal)ra < 0.1M;
+            return ra > 0 && (sp + us) / (decimal)ra < 0.1M;
         }
 
         public static void BuildTextWidthBlocks(string text)
