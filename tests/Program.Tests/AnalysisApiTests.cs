@@ -29,7 +29,8 @@ namespace Program.Tests
             foreach (var document in documents)
                 File.WriteAllText(Path.Combine(folder, document.Key), document.Value);
             var settings = await client.GetFromJsonAsync<Dictionary<string, object>>("api/settings");
-            settings["LocalSearchIndexFolders"] = new[] { folder };
+            // given with its ending separator, as a folder picker may give it
+            settings["LocalSearchIndexFolders"] = new[] { folder + Path.DirectorySeparatorChar };
             settings["SearchLocalFolders"] = true;
             settings["SearchInternet"] = searchInternet;
             settings["EnableAIDetection"] = aiDetection;

@@ -20,6 +20,15 @@ namespace Program.Tests
 
             Assert.Contains("Pelteria", await client.GetStringAsync("/"));
             Assert.Contains("api/settings", await client.GetStringAsync("/swagger/v1/swagger.json"));
+
+            // the API answers the window's page (http://dist) across origins, and no other site
+            foreach (var (origin, allowed) in new[] { ("http://dist", true), ("http://example.com", false) })
+            {
+                using var request = new HttpRequestMessage(HttpMethod.Get, "api/settings");
+                request.Headers.Add("Origin", origin);
+                var response = await client.SendAsync(request);
+                Assert.Equal(allowed, response.Headers.TryGetValues("Access-Control-Allow-Origin", out var values) && values.Single() == origin);
+            }
         }
 
         [Fact]

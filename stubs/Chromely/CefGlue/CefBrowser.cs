@@ -1,7 +1,7 @@
 // Stand-in for Chromely 5 / Xilium.CefGlue: renders nothing. Written from the project's own calls only.
 // The "browser" loads a page with one plain HTTP GET (no JavaScript, no sub-resources) and gives back its HTML.
 // Errors (network, time-out after 100 s, a non-success HTTP status, a scheme other than http/https)
-// are thrown by CefFrame.GetSourceAsync().
+// are thrown by CefFrame.GetSourceAsync(). Closing the browser cancels its GET.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -10,8 +10,20 @@ using System.Threading.Tasks;
 
 namespace Xilium.CefGlue
 {
-    public static class CefBrowserHost
+    public sealed class CefBrowserHost
     {
+        private readonly CefBrowser browser;
+
+        internal CefBrowserHost(CefBrowser browser)
+        {
+            this.browser = browser;
+        }
+
+        public void CloseBrowser(bool forceClose)
+        {
+            browser.GetMainFrame().Stop();
+        }
+
         // Returns at once; the page loads in the background. userAgent: null for none.
         public static CefBrowser CreateBrowserSync(string url, string userAgent = null)
         {
@@ -37,6 +49,11 @@ namespace Xilium.CefGlue
         {
             return mainFrame;
         }
+
+        public CefBrowserHost GetHost()
+        {
+            return new CefBrowserHost(this);
+        }
     }
 
     public sealed class CefFrame
@@ -47,6 +64,7 @@ namespace Xilium.CefGlue
         });
 
         private readonly string userAgent;
+        private readonly CancellationTokenSource stop = new CancellationTokenSource();
         private volatile Task<string> source;
 
         internal CefFrame(string url, string userAgent)
@@ -102,9 +120,14 @@ namespace Xilium.CefGlue
             if (!string.IsNullOrEmpty(userAgent))
                 request.Headers.TryAddWithoutValidation("User-Agent", userAgent);
 
-            using HttpResponseMessage response = await http.SendAsync(request).ConfigureAwait(false);
+            using HttpResponseMessage response = await http.SendAsync(request, stop.Token).ConfigureAwait(false);
             response.EnsureSuccessStatusCode();
-            return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+            return await response.Content.ReadAsStringAsync(stop.Token).ConfigureAwait(false);
+        }
+
+        internal void Stop()
+        {
+            stop.Cancel();
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Pelteria.NetCore.KestrelApi
                 app.UseHsts();
             }
 
-            app.UseCors(option => { option.AllowAnyOrigin().AllowAnyMethod().AllowAnyHeader(); });
+            app.UseCors(option => { option.WithOrigins("http://dist", "http://localhost:8080").AllowAnyMethod().AllowAnyHeader(); });
             MaintainCorsHeadersOnError(app);
 
             app.UseRouting();

@@ -65,15 +65,18 @@ namespace Pelteria.Cef
                 manager = Default ??= new CefManager();
             }
             Interlocked.Increment(ref manager.currentLocks);
+            CefBrowser? browser = null;
             try
             {
-                var source = CefBrowserHost.CreateBrowserSync(url, userAgent).GetMainFrame().GetSourceAsync(cancellationToken);
+                browser = CefBrowserHost.CreateBrowserSync(url, userAgent);
+                var source = browser.GetMainFrame().GetSourceAsync(cancellationToken);
                 if (!source.Wait(timeout, cancellationToken))
                     throw new TimeoutException("The page did not load in " + timeout + " ms: " + url);
                 return source.Result;
             }
             finally
             {
+                browser?.GetHost().CloseBrowser(true);
                 Interlocked.Decrement(ref manager.currentLocks);
             }
         }

@@ -114,15 +114,15 @@ namespace Pelteria.Diagnostics
         {
             if (logType == LogType.DirectUrlComparison)
             {
-                _loggerDirectUrlComparison.Log(log);
+                _loggerDirectUrlComparison.Log(log, logLevel);
                 return;
             }
             if (logType == LogType.SearchEnginesReport)
             {
-                _loggerSearchEnginesReport.Log(log);
+                _loggerSearchEnginesReport.Log(log, logLevel);
                 return;
             }
-            _loggerCommon.Log(log);
+            _loggerCommon.Log(log, logLevel);
         }
 
         public static void LogSubProcess(string log)

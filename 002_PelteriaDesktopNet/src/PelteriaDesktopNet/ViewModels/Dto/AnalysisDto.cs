@@ -42,7 +42,7 @@ namespace Pelteria.Dto
                 }
                 if (analysisTask.Analysis.Config.EnableAIDetection)
                 {
-                    t.AICompleted = analysisTask.Analysis?.Result.AIDetectionStatus == AIDetectionService.AIDetectionStatusEnum.RespondsSuccessfully;
+                    t.AICompleted = analysisTask.Analysis?.Result?.AIDetectionStatus == AIDetectionService.AIDetectionStatusEnum.RespondsSuccessfully;
                 }
                 if (analysisTask.Analysis.Config.SearchLocalFolders)
                 {

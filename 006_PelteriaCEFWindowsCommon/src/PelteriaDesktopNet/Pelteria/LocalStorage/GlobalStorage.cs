@@ -140,7 +140,7 @@ namespace Pelteria.LocalStorage
 
         private void RemoveMissingFiles()
         {
-            var folders = Folders().Select(f => Path.GetFullPath(f) + Path.DirectorySeparatorChar).ToList();
+            var folders = Folders().Select(f => Path.TrimEndingDirectorySeparator(Path.GetFullPath(f)) + Path.DirectorySeparatorChar).ToList();
             foreach (var path in IndexedPaths())
             {
                 if (!File.Exists(path) || !folders.Any(f => path.StartsWith(f)))
