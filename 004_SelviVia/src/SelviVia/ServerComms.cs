@@ -25,8 +25,7 @@ namespace Pelteria.HostServices
         {
             var requestData = request.ToRequestData();
             var httpRequester = new HttpRequester(FetchModes.ForceUseCef, cancellationToken, request.GetProxy(), logger, crashMarker);
-            ResponseData result = httpRequester.DoRequest(requestData);
-            return result;
+            return httpRequester.DoRequest(requestData);
         }
     }
 
@@ -289,7 +288,7 @@ namespace Pelteria.HostServices
                     throw new ApplicationException("File not found: " + pdfpath);
                 }
 
-                responseData = new ResponseData(((DocumentParser.BaseTextExtractor)DocumentParser.PdfPigWithLineBreakDetection.Create()).ExtractTextFromFile(pdfpath, cancellationToken), "");
+                responseData = new ResponseData(DocumentParser.PdfPigWithLineBreakDetection.Create().ExtractTextFromFile(pdfpath, cancellationToken), "");
             }
             else if (request.Url.StartsWith("doc://"))
             {
@@ -309,7 +308,7 @@ namespace Pelteria.HostServices
                     throw new ApplicationException("File not found: " + rtfpath);
                 }
 
-                responseData = new ResponseData(((DocumentParser.BaseTextExtractor)DocumentParser.RtfExtractor.Create()).ExtractTextFromFile(rtfpath, cancellationToken), "");
+                responseData = new ResponseData(DocumentParser.RtfExtractor.Create().ExtractTextFromFile(rtfpath, cancellationToken), "");
                 Logger.Log(request.Url);
             }
             else if (request.Url.StartsWith("docx://"))
@@ -320,7 +319,7 @@ namespace Pelteria.HostServices
                     throw new ApplicationException("File not found: " + docxpath);
                 }
 
-                responseData = new ResponseData(((DocumentParser.BaseTextExtractor)DocumentParser.DocxExtractor.Create()).ExtractTextFromFile(docxpath, cancellationToken), "");
+                responseData = new ResponseData(DocumentParser.DocxExtractor.Create().ExtractTextFromFile(docxpath, cancellationToken), "");
             }
             else if (request.Url.StartsWith("odt://"))
             {
@@ -330,7 +329,7 @@ namespace Pelteria.HostServices
                     throw new ApplicationException("File not found: " + odtpath);
                 }
 
-                responseData = new ResponseData(((DocumentParser.BaseTextExtractor)DocumentParser.OdtExtractor.Create()).ExtractTextFromFile(odtpath, cancellationToken), "");
+                responseData = new ResponseData(DocumentParser.OdtExtractor.Create().ExtractTextFromFile(odtpath, cancellationToken), "");
             }
             else if (request.Url.StartsWith("ifilter://"))
             {
@@ -350,9 +349,9 @@ namespace Pelteria.HostServices
             {
                 request.Url = request.Url.Substring(13); //remove urlextract://
 
-                using var httpRequestAsync = new PelteriaHostHttpRequester(logger);
+                using var httpRequester = new PelteriaHostHttpRequester(logger);
 
-                var urlCatcher = new PelteriaHostUrlCatcher(httpRequestAsync, logger, crashMarker);
+                var urlCatcher = new PelteriaHostUrlCatcher(httpRequester, logger, crashMarker);
                 responseData = urlCatcher.GetStringFromUrl(request, cancellationToken, false);
             }
             else if (request.Url.StartsWith("cef://"))
@@ -370,8 +369,8 @@ namespace Pelteria.HostServices
             }
             else
             {
-                using var httpRequestAsync = new PelteriaHostHttpRequester(logger);
-                responseData = httpRequestAsync.DoRequest(request, cancellationToken);
+                using var httpRequester = new PelteriaHostHttpRequester(logger);
+                responseData = httpRequester.DoRequest(request, cancellationToken);
             }
             return responseData;
         }
