@@ -26,7 +26,7 @@ namespace Program.Tests
             ApiHost.Start().Dispose();
             GlobalParameters.Config.ProxyListUrls = new List<string> { server.Urls.First() + "/pages/proxies.txt" };
 
-            ProxyListManager.Def.ProxyScrapper.UpdateProxiesFromWeb(onlyIfCurrentListIsOld: false);
+            ProxyListManager.Def.ProxyScraper.UpdateProxiesFromWeb(onlyIfCurrentListIsOld: false);
             ProxyListManager.Def.ProxyTester.RunTestsBackground(ProxyTester.CanRunProxyTestsBackgroundForPelteriaDesktop);
 
             for (int i = 0; i < 100 && ProxyListManager.Def.WorkingProxies.Count == 0; i++)
@@ -37,7 +37,7 @@ namespace Program.Tests
             // a list fetched today is not fetched again when only an old one must be
             File.WriteAllText(Path.Combine(pages, "newer.txt"), "127.0.0.1:9\n");
             GlobalParameters.Config.ProxyListUrls = new List<string> { server.Urls.First() + "/pages/newer.txt" };
-            ProxyListManager.Def.ProxyScrapper.UpdateProxiesFromWeb(onlyIfCurrentListIsOld: true);
+            ProxyListManager.Def.ProxyScraper.UpdateProxiesFromWeb(onlyIfCurrentListIsOld: true);
             Assert.DoesNotContain("127.0.0.1:9\n", File.ReadAllText(Path.Combine(Paths.Def.PelteriaDataFolderUser, "proxies.txt")));
         }
     }

@@ -52,7 +52,7 @@ namespace Pelteria.NetCore
                 {
                     if (Pelteria.Util.GlobalParameters.Config.AutoupdateProxyList)
                     {
-                        Pelteria.Communication.ProxyListManager.Def.ProxyScrapper.UpdateProxiesFromWeb(onlyIfCurrentListIsOld: false);
+                        Pelteria.Communication.ProxyListManager.Def.ProxyScraper.UpdateProxiesFromWeb(onlyIfCurrentListIsOld: false);
                     }
 
                     Pelteria.Communication.ProxyListManager.Def.ProxyTester.RunTestsBackground(Communication.ProxyTester.CanRunProxyTestsBackgroundForPelteriaDesktop);

@@ -10,7 +10,7 @@ namespace Pelteria.Communication
     {
         public static ProxyListManager Def { get; } = new ProxyListManager();
 
-        public ProxyScrapper ProxyScrapper { get; } = new ProxyScrapper();
+        public ProxyScraper ProxyScraper { get; } = new ProxyScraper();
         public ProxyTester ProxyTester { get; } = new ProxyTester();
 
         internal static string ProxyListFile => Path.Combine(Paths.Def.PelteriaDataFolderUser, "proxies.txt");
@@ -26,7 +26,7 @@ namespace Pelteria.Communication
     }
 
     /// <summary>Fetches the proxy lists whose URLs the settings hold (ProxyListUrls, empty by default).</summary>
-    public class ProxyScrapper
+    public class ProxyScraper
     {
         private static readonly Regex ProxyAddress = new Regex(@"\b([\w.-]+):(\d{2,5})\b");
 

@@ -28,8 +28,8 @@ namespace Pelteria.Communication
         internal string[] PostParams;
         public int MaxDownloadSize;
         public int TimeOut;
-        public int TimeOutFileDownload = 60000;
-        public int TimeOutPageDownload = 20000;
+        public int TimeOutFileDownload = HttpRequestAsync2.DefaultTimeOutFileDownload;
+        public int TimeOutPageDownload = HttpRequestAsync2.DefaultTimeOutPageDownload;
         internal string DestinationFileNameToDownload = null;
         public string DownloadDirectory = null;
         public string SelectorQueryField;
@@ -48,7 +48,7 @@ namespace Pelteria.Communication
             TimeOutPageDownload = config.TimeOutPageDownload;
         }
 
-        public RequestData(int timeOutRequisicaoHttp, int timeOutDownloadFile = 1000 * 60, int timeOutDownloadPage = 1000 * 20, int maxDownloadSize = 600000) 
+        public RequestData(int timeOutRequisicaoHttp, int timeOutDownloadFile = HttpRequestAsync2.DefaultTimeOutFileDownload, int timeOutDownloadPage = HttpRequestAsync2.DefaultTimeOutPageDownload, int maxDownloadSize = HttpRequestAsync2.DefaultMaxDownloadSize) 
         {
             MaxDownloadSize = maxDownloadSize;
             TimeOut = timeOutRequisicaoHttp;

@@ -18,7 +18,7 @@ namespace Pelteria.Diagnostics
         };
         
         private static readonly object _qLogLock = new object();
-        private const int QLogMaxlenght = 1000;
+        private const int QLogMaxLength = 1000;
         private static readonly Queue<string> _queue = new Queue<string>();
 
         public static CrashMarker CrashMarker { get; private set; }
@@ -70,7 +70,7 @@ namespace Pelteria.Diagnostics
             {
                 var method = new System.Diagnostics.StackFrame(1).GetMethod().Name;
                 _queue.Enqueue(DateTime.Now.ToString("HH:mm:ss ") + method + ": " + log);
-                if (_queue.Count > QLogMaxlenght)
+                if (_queue.Count > QLogMaxLength)
                     _queue.Dequeue();
             }
         }

@@ -94,7 +94,7 @@ namespace Pelteria.Diagnostics
                         linha[IdxResult] = result;
                         File.AppendAllText(LogCommFileName, string.Join('§', linha) + "\r\n");
                     }
-                    catch (AbandonedMutexException amex)
+                    catch (AbandonedMutexException)
                     {
                         //DATA VALUES final, RESULTADO value
                         linha[IdxDtEnd] = DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");

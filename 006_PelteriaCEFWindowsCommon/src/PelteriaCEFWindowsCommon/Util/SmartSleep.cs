@@ -36,7 +36,7 @@ namespace Pelteria.Util
             Interlocked.Increment(ref _wastedIterations);
         }
 
-        public long WastedIteractions { get { return _wastedIterations; } }
+        public long WastedIterations { get { return _wastedIterations; } }
 
         public void ComputeIteration()
         {
@@ -55,12 +55,11 @@ namespace Pelteria.Util
 
             if (_totalIterations > 0)
             {
-                var rateSleep = 1 - (((double)_usefulIterationsCopy) / ((double)_totalIterations));
+                var rateSleep = 1 - ((double)_usefulIterationsCopy / _totalIterations);
                 usefulBasedSleep = Convert.ToInt32(sleepAmplitude * rateSleep);
             }
 
-            var result = _minSleep + usefulBasedSleep;
-            return result;
+            return _minSleep + usefulBasedSleep;
         }
 
         public void Sleep(int? ms = null)

@@ -238,7 +238,6 @@ public sealed class CrashMarker : IDisposable
         int toCopy = Math.Min(prefix.Length, Math.Max(0, rest));
         long offset = (long)slot * _slotSize;
 
-        int descFieldStart = toCopy;          // imediatamente após o prefixo
         int descFieldLen = _slotSize - toCopy - 1;   // até o penúltimo byte, antes de '\n';
         byte[]? descField = null;
         if (descFieldLen > 0)

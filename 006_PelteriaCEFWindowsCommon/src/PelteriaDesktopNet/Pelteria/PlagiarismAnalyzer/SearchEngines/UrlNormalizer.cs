@@ -59,7 +59,7 @@ namespace Pelteria.PlagiarismAnalyzer.SearchEngines
         /// <param name="sentence"></param>
         /// <param name="search"></param>
         /// <returns>index of first found occurrence or -1 if nothing is found.</returns>
-        public static int GetIndexFirstOcurrence(string sentence, out string wordFound, params string[] search)
+        public static int GetIndexFirstOccurrence(string sentence, out string wordFound, params string[] search)
         {
             int indexFound = -1;
             string wf = "";
