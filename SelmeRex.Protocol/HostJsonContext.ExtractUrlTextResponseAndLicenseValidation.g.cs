@@ -37,7 +37,7 @@ namespace SelmeRex.Protocol
 
         private static System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] ExtractUrlTextResponsePropInit(System.Text.Json.Serialization.JsonSerializerContext context)
         {
-            var typeInfo = (HostJsonContext)context;
+            var typedContext = (HostJsonContext)context;
             var options = context.Options;
             System.Text.Json.Serialization.Metadata.JsonPropertyInfo[] props = new System.Text.Json.Serialization.Metadata.JsonPropertyInfo[8];
 
@@ -47,7 +47,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.Boolean,
+                PropertyTypeInfo = typedContext.Boolean,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).Success,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).Success = value!,
@@ -67,7 +67,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.String,
+                PropertyTypeInfo = typedContext.String,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).Content,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).Content = value!,
@@ -87,7 +87,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.String,
+                PropertyTypeInfo = typedContext.String,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).FinalUrl,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).FinalUrl = value!,
@@ -107,7 +107,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.Int32,
+                PropertyTypeInfo = typedContext.Int32,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).StatusCode,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).StatusCode = value!,
@@ -127,7 +127,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.NullableHostContentType,
+                PropertyTypeInfo = typedContext.NullableHostContentType,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).ContentType,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).ContentType = value!,
@@ -147,7 +147,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.Int64,
+                PropertyTypeInfo = typedContext.Int64,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).BytesReceived,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).BytesReceived = value!,
@@ -167,7 +167,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.Int64,
+                PropertyTypeInfo = typedContext.Int64,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).ElapsedMs,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).ElapsedMs = value!,
@@ -187,7 +187,7 @@ namespace SelmeRex.Protocol
                 IsPublic = true,
                 IsVirtual = false,
                 DeclaringType = typeof(global::SelmeRex.Protocol.ExtractUrlTextResponse),
-                PropertyTypeInfo = typeInfo.HostError,
+                PropertyTypeInfo = typedContext.HostError,
                 Converter = null,
                 Getter = static obj => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).Error,
                 Setter = static (obj, value) => ((global::SelmeRex.Protocol.ExtractUrlTextResponse)obj).Error = value!,
