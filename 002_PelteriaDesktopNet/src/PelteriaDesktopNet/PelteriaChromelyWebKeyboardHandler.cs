@@ -1,7 +1,7 @@
 using System;
 using Xilium.CefGlue;
 
-namespace Xilium.CefGlue.Demo.Browser
+namespace Pelteria.NetCore.ChromelyApi
 {
     internal sealed class PelteriaChromelyWebKeyboardHandler : CefKeyboardHandler
     {

@@ -4,7 +4,7 @@ using Chromely.Core;
 using Chromely.Core.Configuration;
 using Chromely.Core.Host;
 
-namespace CrossPlatDemo
+namespace Pelteria.NetCore.ChromelyApi
 {
     public class PelteriaChromelyWindow : Chromely.Window
     {
@@ -12,31 +12,31 @@ namespace CrossPlatDemo
             : base(nativeHost, config, handlersResolver)
         {
 
-            this.FrameLoadStart += new EventHandler<FrameLoadStartEventArgs>(DemoWindow_FrameLoadStart);
-            this.FrameLoadEnd += new EventHandler<FrameLoadEndEventArgs>(DemoWindow_FrameLoadEnd);
-            this.LoadingStateChanged += new EventHandler<LoadingStateChangedEventArgs>(DemoWindow_LoadingStateChanged);
-            this.ConsoleMessage += new EventHandler<ConsoleMessageEventArgs>(DemoWindow_ConsoleMessage);
-            this.AddressChanged += new EventHandler<AddressChangedEventArgs>(DemoWindow_AddressChanged);
+            this.FrameLoadStart += new EventHandler<FrameLoadStartEventArgs>(Window_FrameLoadStart);
+            this.FrameLoadEnd += new EventHandler<FrameLoadEndEventArgs>(Window_FrameLoadEnd);
+            this.LoadingStateChanged += new EventHandler<LoadingStateChangedEventArgs>(Window_LoadingStateChanged);
+            this.ConsoleMessage += new EventHandler<ConsoleMessageEventArgs>(Window_ConsoleMessage);
+            this.AddressChanged += new EventHandler<AddressChangedEventArgs>(Window_AddressChanged);
         }
 
-        void DemoWindow_AddressChanged(object sender, AddressChangedEventArgs e)
+        void Window_AddressChanged(object sender, AddressChangedEventArgs e)
         {
         }
 
-        void DemoWindow_ConsoleMessage(object sender, ConsoleMessageEventArgs e)
+        void Window_ConsoleMessage(object sender, ConsoleMessageEventArgs e)
         {
         }
 
-        void DemoWindow_LoadingStateChanged(object sender, LoadingStateChangedEventArgs e)
+        void Window_LoadingStateChanged(object sender, LoadingStateChangedEventArgs e)
         {
         }
 
-        void DemoWindow_FrameLoadStart(object sender, FrameLoadStartEventArgs e)
+        void Window_FrameLoadStart(object sender, FrameLoadStartEventArgs e)
         {
             this.SetZoomLevel(0.75);
             Console.WriteLine("Zoom level changed.");
         }
-        private void DemoWindow_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
+        private void Window_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
         {
         }
     }

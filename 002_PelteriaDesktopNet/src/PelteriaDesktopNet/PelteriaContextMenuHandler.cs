@@ -1,4 +1,6 @@
-namespace Xilium.CefGlue.Demo.Browser
+using Xilium.CefGlue;
+
+namespace Pelteria.NetCore.ChromelyApi
 {
     internal sealed class PelteriaContextMenuHandler : CefContextMenuHandler
     {

@@ -3,7 +3,6 @@ using Chromely.Browser;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Xilium.CefGlue;
-using Xilium.CefGlue.Demo.Browser;
 
 namespace Pelteria.NetCore.ChromelyApi
 {

@@ -1,6 +1,5 @@
 using Chromely.Core;
 using Chromely.Core.Configuration;
-using CrossPlatDemo;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Hosting;
 using Pelteria.Cef;
