@@ -28,11 +28,11 @@ namespace TellaRix.TextProcessing
                 WordTuple wordDown = wordsAndPositionsWithoutIndexesFound.wordTuples[i];
                 if (wordDown == null) break;
                 int iStart = i;
-                if (wordsAndPositionsWithIndexesMain.wordPos.TryGetValue(wordDown.TextHash, out var indxes))
+                if (wordsAndPositionsWithIndexesMain.wordPos.TryGetValue(wordDown.TextHash, out var positions))
                 {
-                    for (int j = 0; j < indxes.Item1; j++)
+                    for (int j = 0; j < positions.Item1; j++)
                     {
-                        var pos = indxes.Item2[j];
+                        var pos = positions.Item2[j];
                         var ip = pos; var ih = iStart;
                         int len = 2;
                         WordTuple wordDownS = wordDown; WordTuple wordUpS = wordsAndPositionsWithIndexesMain.wordTuples[pos];

@@ -143,10 +143,10 @@ namespace TellaRix.TextProcessing
             }
             return sb.ToString();
         }
-        static string CheckSpecificRules(string substitue, char nextSourceChar)
+        static string CheckSpecificRules(string substitute, char nextSourceChar)
         {
-            if (substitue.Length != 2 || substitue[1] != 'z')
-                return substitue;
+            if (substitute.Length != 2 || substitute[1] != 'z')
+                return substitute;
             switch (nextSourceChar)
             {
                 case 'I':
@@ -171,9 +171,9 @@ namespace TellaRix.TextProcessing
                 case 'ѣ':
                 case 'Ѵ':
                 case 'ѵ':
-                    return substitue.Substring(0, 1);
+                    return substitute.Substring(0, 1);
                 default:
-                    return substitue;
+                    return substitute;
             }
         }
 

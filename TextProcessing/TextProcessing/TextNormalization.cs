@@ -22,19 +22,19 @@ namespace TellaRix.TextProcessing
             text = text.Replace("\t", "");
 
             string[] lines = text.Split('\n');
-            List<int> lngths = new List<int>(lines.Length);
+            List<int> lengths = new List<int>(lines.Length);
 
             for (int i = 0; i < lines.Length - 1; i++)
             {
                 int ln = lines[i].Length;
                 if (ln >= 20 && ln <= 200)
                 {
-                    lngths.Add(ln);
+                    lengths.Add(ln);
                 }
             }
 
-            string linelngths = String.Join(",", lngths);
-            double detectedColumnWidth = MathUtils.Mode(lngths.ToArray(), percentToAverage: 10);
+            string linelngths = String.Join(",", lengths);
+            double detectedColumnWidth = MathUtils.Mode(lengths.ToArray(), percentToAverage: 10);
 
             // merge lines
             int skipper = 1; // cicles to ignore the lines nulled with existing line

@@ -26,7 +26,7 @@ namespace TellaRix.TextProcessing
             return ratio;
         }
 
-        public static double CalculaPercentualSemlehancaEntreStringsOld(string paragrafo1, string paragrafo2)
+        public static double CalculaPercentualSemelhancaEntreStringsOld(string paragrafo1, string paragrafo2)
         {
             lock (SyncToPreventMemoryPeak)
             {
@@ -37,7 +37,7 @@ namespace TellaRix.TextProcessing
             }
         }
 
-        public static double CalculaPercentualSemlehancaEntreStringsOld(Dictionary<int, int> listapalavras1, string paragrafo2)
+        public static double CalculaPercentualSemelhancaEntreStringsOld(Dictionary<int, int> listapalavras1, string paragrafo2)
         {
             if (listapalavras1 == null)
                 return 0;
@@ -214,7 +214,7 @@ namespace TellaRix.TextProcessing
             return Math.Round(average.GetAverage(), 2);
         }
 
-        public static double CalculaPercentualSemlehancaStringContemEmOutraOld(string paragrafo1, string paragrafo2)
+        public static double CalculaPercentualSemelhancaStringContemEmOutraOld(string paragrafo1, string paragrafo2)
         {
             lock (SyncToPreventMemoryPeak)
             {

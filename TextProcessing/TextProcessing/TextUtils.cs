@@ -11,7 +11,7 @@ namespace TellaRix.TextProcessing
 {
     public static class TextUtils
     {
-        public static void IterateWordTuplesEx(string text, Action<string, int, int> wordTupleFound, Func<bool> abort = null, int minCharsPerWord = 1, int numberWordPerTuple = 2, Action<char> dicardedChar = null)
+        public static void IterateWordTuplesEx(string text, Action<string, int, int> wordTupleFound, Func<bool> abort = null, int minCharsPerWord = 1, int numberWordPerTuple = 2, Action<char> discardedChar = null)
         {
             StringBuilder builder = new StringBuilder(10);
             string[] previousWords = new string[numberWordPerTuple - 1];
@@ -39,9 +39,9 @@ namespace TellaRix.TextProcessing
                 }
                 else
                 {
-                    if(dicardedChar != null)
+                    if(discardedChar != null)
                     {
-                        dicardedChar(c);
+                        discardedChar(c);
                     }
 
                     if (builder.Length < minCharsPerWord)
@@ -390,15 +390,15 @@ namespace TellaRix.TextProcessing
             while(true)
             {
                 var left = l < text1.Length ? text1[l] : '\0';
-                var rigt = r < text2.Length ? text2[r] : '\0';
+                var right = r < text2.Length ? text2[r] : '\0';
 
                 if(left != '\0' && !IsValidLetter(left)) { ++l; continue; }
-                if (rigt != '\0' && !IsValidLetter(rigt)) { ++r; continue; }
+                if (right != '\0' && !IsValidLetter(right)) { ++r; continue; }
 
-                if (left == '\0' && rigt == '\0') { return true; }
-                if(left != rigt)
+                if (left == '\0' && right == '\0') { return true; }
+                if(left != right)
                 {
-                    if(Char.ToUpperInvariant(left) != Char.ToUpperInvariant(rigt))
+                    if(Char.ToUpperInvariant(left) != Char.ToUpperInvariant(right))
                     {
                         return false;
                     }
@@ -566,7 +566,7 @@ namespace TellaRix.TextProcessing
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public static bool IsValidLetterForDehyhenization(char c)
+        public static bool IsValidLetterForDehyphenation(char c)
         {
             switch (c)
             {
@@ -914,7 +914,7 @@ namespace TellaRix.TextProcessing
             {
                 var c = text[i];
 
-                if (IsValidLetterForDehyhenization(c))
+                if (IsValidLetterForDehyphenation(c))
                 {
                     if(hasStart == false)
                     {
@@ -1033,7 +1033,7 @@ namespace TellaRix.TextProcessing
             return hasLetter;
         }
 
-        public static bool IsValidWordForExpression(ReadOnlySpan<char> word, int maxWordSizeAlloed = 40)
+        public static bool IsValidWordForExpression(ReadOnlySpan<char> word, int maxWordSizeAllowed = 40)
         {
             if (word.Length == 0)
             {
@@ -1075,7 +1075,7 @@ namespace TellaRix.TextProcessing
                 }
             }
 
-            if(IsValidWordCounts(cntLetters, cntDigits, cntSymbols, hasDistinct, word.Length, maxWordSizeAlloed, out _) == false)
+            if(IsValidWordCounts(cntLetters, cntDigits, cntSymbols, hasDistinct, word.Length, maxWordSizeAllowed, out _) == false)
             {
                 return false;
             } 
@@ -1083,7 +1083,7 @@ namespace TellaRix.TextProcessing
             return true;
         }
 
-        public static bool IsValidWordForExpression(string word, int maxWordSizeAlloed = 40)
+        public static bool IsValidWordForExpression(string word, int maxWordSizeAllowed = 40)
         {
             if (word.Length == 0)
             {
@@ -1125,7 +1125,7 @@ namespace TellaRix.TextProcessing
                 }
             }
 
-            if (IsValidWordCounts(cntLetters, cntDigits, cntSymbols, hasDistinct, word.Length, maxWordSizeAlloed, out _) == false)
+            if (IsValidWordCounts(cntLetters, cntDigits, cntSymbols, hasDistinct, word.Length, maxWordSizeAllowed, out _) == false)
             {
                 return false;
             }
