@@ -22,7 +22,7 @@ namespace TellaRix.TextProcessing
         internal static List<Correlation> BuildCorrelationList(WordsAndPositionsArray wordsAndPositionsWithIndexesMain,
             WordsAndPositionsArray wordsAndPositionsWithoutIndexesFound, int NMinWordsSeq)
         {
-            List<Correlation> CorrelationsList = new List<Correlation>(8);
+            List<Correlation> correlations = new List<Correlation>(8);
             for (int i = 0; i < wordsAndPositionsWithoutIndexesFound.wordTuples.Length; i++)
             {
                 WordTuple wordDown = wordsAndPositionsWithoutIndexesFound.wordTuples[i];
@@ -48,21 +48,21 @@ namespace TellaRix.TextProcessing
                         }
                         if (len >= NMinWordsSeq)
                         {
-                            var sus = new Correlation()
+                            var correlation = new Correlation()
                             {
-                                id = CorrelationsList.Count + 1,
+                                id = correlations.Count + 1,
                                 DocTextPosStart = wordsAndPositionsWithIndexesMain.wordTuples[pos].Idx,
                                 DocTextPosEnd = wordUpS.IdxEnd,
                                 FoundTextPosStart = wordDown.Idx,
                                 FoundTextPosEnd = wordDownS.IdxEnd,
                                 Level = Correlation.CorrelationLevel.Hard_DirectComparison
                             };
-                            CorrelationsList.Add(sus);
+                            correlations.Add(correlation);
                         }
                     }
                 }
             }
-            return CorrelationsList;
+            return correlations;
         }
     }
 }

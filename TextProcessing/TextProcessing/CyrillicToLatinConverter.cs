@@ -132,11 +132,11 @@ namespace TellaRix.TextProcessing
             for (int k = 0; k < source.Length; k++)
             {
                 char c = source[k];
-                if (Rules.TryGetValue(source[k], out var tt))
+                if (Rules.TryGetValue(source[k], out var latin))
                 {
-                    char cn = source.Length > k + 1 ? source[k + 1] : ' ';
-                    tt = CheckSpecificRules(tt, cn);
-                    sb.Append(tt);
+                    char nextChar = source.Length > k + 1 ? source[k + 1] : ' ';
+                    latin = CheckSpecificRules(latin, nextChar);
+                    sb.Append(latin);
                 }
                 else
                     sb.Append(source[k]);

@@ -162,8 +162,8 @@ namespace TellaRix.TextProcessing
                 if (TryGetHyphenFirstPart(line, out hyphenFirst))
                 {
                     // Extract first word from nextLine (preserve leftover)
-                    string firstWordFromNext = TextUtils.GetFirstWord(nextLine, out int firstSpaceIdx);
-                    if (firstSpaceIdx >= 0)
+                    string firstWordFromNext = TextUtils.GetFirstWord(nextLine, out int firstWordIdx);
+                    if (firstWordIdx >= 0)
                     {
                         // If hunspell knows combined word → merge without hyphen
                         if (hunspell != null)
@@ -172,7 +172,7 @@ namespace TellaRix.TextProcessing
                             if (hunspell.CheckExists(candidate))
                             {
                                 // Merge: remove trailing hyphen char from current line and append the word
-                                lines[i] = line.Substring(0, line.Length - 1) + nextLine.Substring(firstSpaceIdx);
+                                lines[i] = line.Substring(0, line.Length - 1) + nextLine.Substring(firstWordIdx);
                                 mergedThisIteration = true;
                             }
                             else
@@ -182,7 +182,7 @@ namespace TellaRix.TextProcessing
                                 if (hunspell.CheckExists(hyphenOption))
                                 {
                                     // keep hyphen and join
-                                    lines[i] = line + nextLine.Substring(firstSpaceIdx);
+                                    lines[i] = line + nextLine.Substring(firstWordIdx);
                                     mergedThisIteration = true;
                                 }
                             }
@@ -195,7 +195,7 @@ namespace TellaRix.TextProcessing
                             // safe string building - no regex
                             if (StartsWithLowercaseLetter(firstWordFromNext))
                             {
-                                lines[i] = line.Substring(0, line.Length - 1) + nextLine.Substring(firstSpaceIdx);
+                                lines[i] = line.Substring(0, line.Length - 1) + nextLine.Substring(firstWordIdx);
                                 mergedThisIteration = true;
                             }
                         }
@@ -419,11 +419,11 @@ namespace TellaRix.TextProcessing
             if (hunspell == null) throw new ArgumentNullException(nameof(hunspell));
             if (text == null) return string.Empty;
 
-            var sbBuildAiPart = FixBrokenText5Processor.BuildText(
+            var joinedText = FixBrokenText5Processor.BuildText(
                 FixBrokenText5Processor.FromPlainText(text), hunspell);
 
-            // delegate to FixBrokenText4 with AI-prepared input
-            var final = FixBrokenText4(sbBuildAiPart, hunspell);
+            // delegate to FixBrokenText4 with the joined lines
+            var final = FixBrokenText4(joinedText, hunspell);
 
             return final.Trim();
         }
@@ -436,9 +436,9 @@ namespace TellaRix.TextProcessing
             if (hunspell == null) throw new ArgumentNullException(nameof(hunspell));
             if (lines == null || lines.Count == 0) return string.Empty;
 
-            var sbBuildAiPart = FixBrokenText5Processor.BuildText(lines, hunspell);
+            var joinedText = FixBrokenText5Processor.BuildText(lines, hunspell);
 
-            var final = FixBrokenText4(sbBuildAiPart, hunspell);
+            var final = FixBrokenText4(joinedText, hunspell);
             return final.Trim();
         }
 

@@ -15,9 +15,9 @@ namespace TellaRix.TextProcessing
 
 
 
-        private static double CalcWordsFrequencyDifferenceScore(int vl1, int vl2)
+        private static double CalcWordsFrequencyDifferenceScore(int frequency1, int frequency2)
         {
-            double ratio = 100 - Math.Abs(vl1 - vl2) * 11;
+            double ratio = 100 - Math.Abs(frequency1 - frequency2) * 11;
             if (ratio < 0)
             {
                 ratio = 0;
@@ -231,9 +231,9 @@ namespace TellaRix.TextProcessing
 
         public static Dictionary<int, int> BuildWordPairFrequencyOld(string frase)
         {
-            var Dic = new Dictionary<int, int>();
+            var dic = new Dictionary<int, int>();
             if (frase == null)
-                return Dic;
+                return dic;
 
             var sb = new StringBuilder();
             int palavraAnterior = "".GetHashCode();
@@ -260,7 +260,7 @@ namespace TellaRix.TextProcessing
                         if (palavraAnterior != "".GetHashCode() || palavraAtual != "".GetHashCode())
                         {
                             var xor = palavraAnterior ^ palavraAtual;
-                            TentaAdicionarPalavra(Dic, xor);
+                            TentaAdicionarPalavra(dic, xor);
                         }
                         palavraAnterior = palavraAtual;
                         sb.Clear();
@@ -273,10 +273,10 @@ namespace TellaRix.TextProcessing
             if (!String.IsNullOrEmpty(sb.ToString()))
             {
                 var xor = palavraAnterior ^ sb.ToString().GetHashCode();
-                TentaAdicionarPalavra(Dic, xor);
+                TentaAdicionarPalavra(dic, xor);
             }
 
-            return Dic;
+            return dic;
         }
 
         private static void TentaAdicionarPalavra(Dictionary<int, int> dic, int wordHash)
@@ -298,7 +298,7 @@ namespace TellaRix.TextProcessing
 
         private static double ComparaListaPalavrasContemEmOutraOld(Dictionary<int, int> listaPalavras, Dictionary<int, int> listaPesquisar)
         {
-            var varMovingAverage = new MovingAverage();
+            var average = new MovingAverage();
             foreach (int key in listaPalavras.Keys)
             {
                 double percent = 0;
@@ -308,14 +308,14 @@ namespace TellaRix.TextProcessing
                     if (percent < 0)
                         percent = 0;
                 }
-                varMovingAverage.Add(percent);
+                average.Add(percent);
             }
-            return varMovingAverage.GetAverage();
+            return average.GetAverage();
         }
 
         private static double ComparaListaPalavras(Dictionary<int, int> dic1, Dictionary<int, int> dic2)
         {
-            var varMovingAverage = new MovingAverage();
+            var average = new MovingAverage();
             foreach (int key in dic1.Keys)
             {
                 double percent = 0;
@@ -323,7 +323,7 @@ namespace TellaRix.TextProcessing
                 {
                     percent = CalcWordsFrequencyDifferenceScore(dic1[key], dic2[key]);
                 }
-                varMovingAverage.Add(percent);
+                average.Add(percent);
             }
 
             //Itera em todas as chaves do segundo texto, para poder pegar as palavras que existem no segundo texto mas nao existem no primeiro.
@@ -334,11 +334,11 @@ namespace TellaRix.TextProcessing
                 {
                     percent = CalcWordsFrequencyDifferenceScore(dic1[key], dic2[key]);
                 }
-                varMovingAverage.Add(percent);
+                average.Add(percent);
             }
 
 
-            return varMovingAverage.GetAverage();
+            return average.GetAverage();
         }
 
 

@@ -20,7 +20,7 @@ namespace TellaRix.TextProcessing
             var idxStart = 0;
 
             bool newWord = false;
-            bool lastWasLetter = false;
+            bool lastWasSeparator = false;
 
             for (int i = 0; i < text.Length; ++i)
             {
@@ -29,7 +29,7 @@ namespace TellaRix.TextProcessing
                 if (IsValidLetter(c))
                 {
                     builder.Append(Char.ToLowerInvariant(c));
-                    lastWasLetter = false;
+                    lastWasSeparator = false;
                     newWord = false;
 
                     if (builder.Length == 1)
@@ -49,12 +49,12 @@ namespace TellaRix.TextProcessing
                         builder.Clear();
                     }
 
-                    if (!lastWasLetter && builder.Length > 0)
+                    if (!lastWasSeparator && builder.Length > 0)
                     {
                         newWord = true;
                     }
 
-                    lastWasLetter = true;
+                    lastWasSeparator = true;
                 }
 
 
@@ -99,7 +99,7 @@ namespace TellaRix.TextProcessing
             }
         }
 
-        public static void IterateWordTuples(string text, Action<string, int, int> wordFound, Func<bool> abort = null, int minCharsPerWord = 1)
+        public static void IterateWordTuples(string text, Action<string, int, int> wordTupleFound, Func<bool> abort = null, int minCharsPerWord = 1)
         {
             StringBuilder builder = new StringBuilder(10);
             var prevStr = "";
@@ -108,7 +108,7 @@ namespace TellaRix.TextProcessing
             var idxStart = 0;
 
             bool newWord = false;
-            bool lastWasLetter = false;
+            bool lastWasSeparator = false;
 
             for (int i = 0; i < text.Length; ++i)
             {
@@ -117,7 +117,7 @@ namespace TellaRix.TextProcessing
                 if (IsValidLetter(c))
                 {
                     builder.Append(Char.ToLowerInvariant(c));
-                    lastWasLetter = false;
+                    lastWasSeparator = false;
                     newWord = false;
 
                     if (builder.Length == 1)
@@ -132,12 +132,12 @@ namespace TellaRix.TextProcessing
                         builder.Clear();
                     }
 
-                    if (!lastWasLetter && builder.Length > 0)
+                    if (!lastWasSeparator && builder.Length > 0)
                     {
                         newWord = true;
                     }
 
-                    lastWasLetter = true;
+                    lastWasSeparator = true;
                 }
 
 
@@ -145,7 +145,7 @@ namespace TellaRix.TextProcessing
                 {
                     if (prevStr.Length > 0)
                     {
-                        wordFound(prevStr + " " + builder.ToString(), prevIdx, i);
+                        wordTupleFound(prevStr + " " + builder.ToString(), prevIdx, i);
                     }
 
                     prevStr = builder.ToString();
@@ -171,11 +171,11 @@ namespace TellaRix.TextProcessing
 
             if (prevStr.Length > 0 && builder.Length > 0)
             {
-                wordFound(prevStr + " " + builder.ToString(), prevIdx, prevIdx + (prevStr + " " + builder?.ToString())?.Length ?? 0);
+                wordTupleFound(prevStr + " " + builder.ToString(), prevIdx, prevIdx + (prevStr + " " + builder?.ToString())?.Length ?? 0);
             }
             else if(builder.Length > 0 && text.Length <= builder.Length + 1)
             {
-                wordFound(builder.ToString(), prevIdx, prevIdx + builder.Length);
+                wordTupleFound(builder.ToString(), prevIdx, prevIdx + builder.Length);
             }
         }
 
@@ -186,7 +186,7 @@ namespace TellaRix.TextProcessing
             var idxStart = 0;
 
             bool newWord = false;
-            bool lastWasLetter = false;
+            bool lastWasSeparator = false;
 
             for (int i = 0; i < text.Length; ++i)
             {
@@ -195,7 +195,7 @@ namespace TellaRix.TextProcessing
                 if (IsValidLetter(c))
                 {
                     builder.Append(Char.ToLowerInvariant(c));
-                    lastWasLetter = false;
+                    lastWasSeparator = false;
                     newWord = false;
 
                     if (builder.Length == 1)
@@ -210,12 +210,12 @@ namespace TellaRix.TextProcessing
                         builder.Clear();
                     }
 
-                    if (!lastWasLetter && builder.Length > 0)
+                    if (!lastWasSeparator && builder.Length > 0)
                     {
                         newWord = true;
                     }
 
-                    lastWasLetter = true;
+                    lastWasSeparator = true;
                 }
 
 
@@ -473,9 +473,9 @@ namespace TellaRix.TextProcessing
             int result = 0;
             var currWordsInSentence = 0;
 
-            int words = 0;
+            int letters = 0;
             int digits = 0;
-            int punctations = 0;
+            int symbols = 0;
             char firstChar = '\0';
             bool hasDistinct = false;
             int length = 0;
@@ -494,9 +494,9 @@ namespace TellaRix.TextProcessing
                         newWord = true;
 
                         length = 
-                        punctations = 
+                        symbols = 
                         digits = 
-                        words = 0;
+                        letters = 0;
 
                         hasDistinct = false;
                         firstChar = default;
@@ -506,7 +506,7 @@ namespace TellaRix.TextProcessing
 
                     if(isLetter)
                     {
-                        words++;
+                        letters++;
                     }
                     else
                     {
@@ -529,7 +529,7 @@ namespace TellaRix.TextProcessing
                 {
                     if (newWord == true)
                     {
-                        if(IsValidWordCounts(words, digits, punctations, hasDistinct, length, 40, out int discard))
+                        if(IsValidWordCounts(letters, digits, symbols, hasDistinct, length, 40, out int discard))
                         {
                             currWordsInSentence++;
                         }
@@ -551,7 +551,7 @@ namespace TellaRix.TextProcessing
 
             if(newWord == true)
             {
-                if (IsValidWordCounts(words, digits, punctations, hasDistinct, length, 40, out _))
+                if (IsValidWordCounts(letters, digits, symbols, hasDistinct, length, 40, out _))
                 {
                     currWordsInSentence++;
                 }
@@ -831,10 +831,10 @@ namespace TellaRix.TextProcessing
 
         public static short GetHashCodeInt16(string input)
         {
-            int fiftyBit = input.GetHashCode();
+            int hash = input.GetHashCode();
 
-            short firstHalf = (short)(fiftyBit >> 16);
-            short secondHalf = (short)(fiftyBit & 65535);
+            short firstHalf = (short)(hash >> 16);
+            short secondHalf = (short)(hash & 65535);
 
             return (short)(firstHalf ^ secondHalf);
         }
@@ -1197,9 +1197,9 @@ namespace TellaRix.TextProcessing
 
         public static bool DetectValidUTF8(string text)
         {
-            var sp = 1;
-            var us = 0;
-            var ra = 0;
+            var controlCount = 1;
+            var unassignedCount = 0;
+            var regularCount = 0;
 
             foreach (char c in text)
             {
@@ -1209,23 +1209,23 @@ namespace TellaRix.TextProcessing
                    || c == 11
                    || c == 12)
                 {
-                    ra++;
+                    regularCount++;
                 }
                 else if (Char.IsControl(c))
                 {
-                    sp++;
+                    controlCount++;
                 }
                 else if (Char.GetUnicodeCategory(c) == System.Globalization.UnicodeCategory.OtherNotAssigned)
                 {
-                    us++;
+                    unassignedCount++;
                 }
                 else
                 {
-                    ra++;
+                    regularCount++;
                 }
             }
 
-            return ra > 0 && (sp + us) / (decimal)ra < 0.1M;
+            return regularCount > 0 && (controlCount + unassignedCount) / (decimal)regularCount < 0.1M;
         }
 
         public static void BuildTextWidthBlocks(string text)

@@ -11,22 +11,22 @@ namespace TellaRix.Util
         /// <param name="percentToAverage">Процент от кол-ва данных, вкторым или попавшим в порог нужно усреднять (для вычисления моды).</param>
         public static double Mode(int[] list, int percentToAverage = 10)
         {
-            var ourLifeIsModed = list.GroupBy(val => val).OrderByDescending(gp => gp.Count()).ToList();
+            var groupsByFrequency = list.GroupBy(val => val).OrderByDescending(gp => gp.Count()).ToList();
 
-            var gren = list.Length * percentToAverage / 100;
-            var cont = 0;
+            var valuesToAverage = list.Length * percentToAverage / 100;
+            var valuesTaken = 0;
             int sum = 0;
             int count = 0;
 
-            foreach (var group in ourLifeIsModed)
+            foreach (var group in groupsByFrequency)
             {
-                if (count > 0 && cont >= gren)
+                if (count > 0 && valuesTaken >= valuesToAverage)
                     break;
                 else
                 {
                     sum += group.Key;
                     count++;
-                    cont += group.Count();
+                    valuesTaken += group.Count();
                 }
             }
             if (count == 0)
