@@ -132,14 +132,14 @@ namespace TellaRix.TextProcessing
             for (int k = 0; k < source.Length; k++)
             {
                 char c = source[k];
-                if (Rules.TryGetValue(source[k], out var latin))
+                if (Rules.TryGetValue(c, out var latin))
                 {
                     char nextChar = source.Length > k + 1 ? source[k + 1] : ' ';
                     latin = CheckSpecificRules(latin, nextChar);
                     sb.Append(latin);
                 }
                 else
-                    sb.Append(source[k]);
+                    sb.Append(c);
             }
             return sb.ToString();
         }

@@ -100,10 +100,9 @@ namespace TellaRix.TextProcessing
 
             var result = new List<double>();
             var currentLength = 0;
-            var span = text;
-            for (var i = 0; i < span.Length; i++)
+            for (var i = 0; i < text.Length; i++)
             {
-                var ch = span[i];
+                var ch = text[i];
                 if (char.IsWhiteSpace(ch))
                 {
                     if (currentLength > 0)
@@ -141,10 +140,9 @@ namespace TellaRix.TextProcessing
         {
             if (string.IsNullOrEmpty(text))
                 return '\0';
-            var span = text;
-            for (var i = 0; i < span.Length; i++)
+            for (var i = 0; i < text.Length; i++)
             {
-                var ch = span[i];
+                var ch = text[i];
                 if (!char.IsWhiteSpace(ch))
                     return ch;
             }

@@ -33,7 +33,6 @@ namespace TellaRix.TextProcessing
                 }
             }
 
-            string linelngths = String.Join(",", lengths);
             double detectedColumnWidth = MathUtils.Mode(lengths.ToArray(), percentToAverage: 10);
 
             // merge lines
@@ -106,8 +105,7 @@ namespace TellaRix.TextProcessing
             List<int> lengths = new List<int>(lines.Length);
             for (int i = 0; i < lines.Length - 1; i++)
             {
-                string candidate = lines[i];
-                lines[i] = candidate.Trim(); // we trim because we only want to preserve blank lines (not inner trailing spaces)
+                lines[i] = lines[i].Trim(); // we trim because we only want to preserve blank lines (not inner trailing spaces)
 
                 int ln = lines[i].Length;
                 if (ln >= 20 && ln <= 200)

@@ -150,8 +150,7 @@ namespace TellaRix.TextProcessing
         /// <returns></returns>
         public static string ClearNonLatinInvalidChars(string str, StringBuilder sbPool = null)
         {
-            str = CyrillicToLatinConverter.Convert(str, sbPool);
-            return str;
+            return CyrillicToLatinConverter.Convert(str, sbPool);
         }
 
 

@@ -255,8 +255,7 @@ namespace TellaRix.TextProcessing
                     case '_':
                     case '\"':
                     case '\u00a0': //HTML espace character 160
-                        string tmp = sb.ToString();
-                        palavraAtual = (tmp).GetHashCode();
+                        palavraAtual = sb.ToString().GetHashCode();
                         if (palavraAnterior != "".GetHashCode() || palavraAtual != "".GetHashCode())
                         {
                             var xor = palavraAnterior ^ palavraAtual;

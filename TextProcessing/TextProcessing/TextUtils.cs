@@ -529,7 +529,7 @@ namespace TellaRix.TextProcessing
                 {
                     if (newWord == true)
                     {
-                        if(IsValidWordCounts(letters, digits, symbols, hasDistinct, length, 40, out int discard))
+                        if(IsValidWordCounts(letters, digits, symbols, hasDistinct, length, 40, out _))
                         {
                             currWordsInSentence++;
                         }
@@ -1267,7 +1267,7 @@ namespace TellaRix.TextProcessing
 
             var validChars = new StringBuilder();
 
-            foreach (var ch in input.ToCharArray())
+            foreach (var ch in input)
             {
                 if (ch == '\0') // Skip invalid UTF-8 characters
                     continue;
