@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Program.Tests
 {
+    [Collection("Program")] // SystemStatus is static: not beside the tests that start the program
     public class SystemStatusTests
     {
         [Fact]
