@@ -57,7 +57,7 @@ namespace Pelteria
             StatusLevel statusLevel = StatusLevel.Info;
             foreach (var item in Status)
             {
-                if ((int)item.Value.MinLevelToShowInMain < (int)item.Value.Level && (int)item.Value.Level > (int)statusLevel)
+                if (item.Value.MinLevelToShowInMain < item.Value.Level && item.Value.Level > statusLevel)
                 {
                     statusLevel = item.Value.Level;
                 }

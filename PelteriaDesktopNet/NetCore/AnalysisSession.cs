@@ -93,7 +93,6 @@ namespace Pelteria.NetCore
 
         public void AnalyzerEventCallback(AnalyzerEventInfo analyzerEventInfo)
         {
-            var task = analysisTasksToRun.FirstOrDefault(w => w.Uuid == analyzerEventInfo.AnalysisTask?.Uuid);
             CurrentState.EnqueueChangeEvent(StateChangeDto.Of(analyzerEventInfo));
             switch (analyzerEventInfo.InfoType)
             {
@@ -169,9 +168,9 @@ namespace Pelteria.NetCore
                 throw new ApplicationException("Analysis uuid is null");
             }
             var task = GetAnalysisTask(resultUpdateInfo.AnalysisUuid.Value);
-            foreach (var analysis in resultUpdateInfo.ReferencesToUpdate.Values)
+            foreach (var reference in resultUpdateInfo.ReferencesToUpdate.Values)
             {
-                analyzerDBService.UpdateResultInclusion(task, analysis.Url, analysis.MustInclude);
+                analyzerDBService.UpdateResultInclusion(task, reference.Url, reference.MustInclude);
             }
             analyzerDBService.UpdateConfig(task, resultUpdateInfo.MinOccurrencesToIncludeInReport);
         }
@@ -184,8 +183,8 @@ namespace Pelteria.NetCore
 
         internal AnalysisResultDto GetAnalysisResult(Guid uuid)
         {
-            var analisysTask = analysisTasksToRun.FirstOrDefault(t => t.Uuid == uuid);
-            return analyzerDBService.GetResultWebVersion(analisysTask);
+            var analysisTask = analysisTasksToRun.FirstOrDefault(t => t.Uuid == uuid);
+            return analyzerDBService.GetResultWebVersion(analysisTask);
         }
         internal string? GetAnalysisResultHtmlLegacy(Guid analysisUuid, bool? includeUrlsAtTheEndOfParagraphs)
         {
@@ -193,9 +192,9 @@ namespace Pelteria.NetCore
             {
                 GlobalParameters.Config.IncorporarReferenciasNoTexto = includeUrlsAtTheEndOfParagraphs.Value;
             }
-            var analisysTask = analysisTasksToRun.FirstOrDefault(t => t.Uuid == analysisUuid);
+            var analysisTask = analysisTasksToRun.FirstOrDefault(t => t.Uuid == analysisUuid);
 
-            var result = analyzerDBService.GetResultDesktopVersion(analisysTask);
+            var result = analyzerDBService.GetResultDesktopVersion(analysisTask);
             return result?.GenerateHtmlReport();
         }
         public void RestartIndexing()
@@ -237,10 +236,10 @@ namespace Pelteria.NetCore
         }
         internal AnalysisDto GetAnalysis(Guid uuid)
         {
-            var analisysTask = analysisTasksToRun.FirstOrDefault(f => f.Uuid == uuid);
-            if (analisysTask != null)
+            var analysisTask = analysisTasksToRun.FirstOrDefault(f => f.Uuid == uuid);
+            if (analysisTask != null)
             {
-                return AnalysisDto.From(analisysTask);
+                return AnalysisDto.From(analysisTask);
             }
             return null;
         }

@@ -25,9 +25,9 @@ namespace Pelteria.NetCore
                 Console.WriteLine("Assembly Location " + currentExePath);
 
                 // For .NET Core, using Executing Location, I was getting folder where .exe was with relative reference
-                var workingDirector = Path.Combine(currentExePath);
-                Directory.SetCurrentDirectory(workingDirector);
-                Console.WriteLine("New working dir: " + workingDirector);
+                var workingDirectory = Path.Combine(currentExePath);
+                Directory.SetCurrentDirectory(workingDirectory);
+                Console.WriteLine("New working dir: " + workingDirectory);
 
                 Paths.Def.CheckAndCreateFolders();
 

@@ -222,9 +222,9 @@ namespace Pelteria.NetCore
                     System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.CurrentCulture;
                 }
             }
-            catch (Exception _ex)
+            catch (Exception ex)
             {
-                Pelteria.Diagnostics.Logger.Log("GetMacSystemLanguage failed: " + _ex);
+                Pelteria.Diagnostics.Logger.Log("GetMacSystemLanguage failed: " + ex);
             }
 
 

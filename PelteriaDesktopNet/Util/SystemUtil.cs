@@ -14,17 +14,17 @@ namespace Pelteria.Util
         public static bool ShowMessageBox(string message, string title = "Alert")
         {
             string command = $"display dialog \"{EscapeAppleScript(message)}\" with title \"{EscapeAppleScript(title)}\"";
-            var p = new Process();
-            p.StartInfo = new ProcessStartInfo()
+            var process = new Process();
+            process.StartInfo = new ProcessStartInfo()
             {
                 FileName = "osascript",
                 UseShellExecute = false,
                 CreateNoWindow = true,
                 RedirectStandardOutput = true
             };
-            p.StartInfo.ArgumentList.Add("-e");
-            p.StartInfo.ArgumentList.Add(command);
-            using (var process = p)
+            process.StartInfo.ArgumentList.Add("-e");
+            process.StartInfo.ArgumentList.Add(command);
+            using (process)
             {
                 process.Start();
                 string output = process.StandardOutput.ReadToEnd();
@@ -107,9 +107,9 @@ namespace Pelteria.Util
             startInfo.ArgumentList.Add("-R");
             startInfo.ArgumentList.Add(sourceDir);
             startInfo.ArgumentList.Add(targetDir);
-            var t = Process.Start(startInfo);
-            t.WaitForExit();
-            return t.ExitCode == 0;
+            var process = Process.Start(startInfo);
+            process.WaitForExit();
+            return process.ExitCode == 0;
         }
         public static void CopyDirectory(string sourceDir, string destinationDir)
         {

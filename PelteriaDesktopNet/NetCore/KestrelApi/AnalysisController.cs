@@ -64,8 +64,7 @@ namespace Pelteria.NetCore.KestrelApi
         [HttpGet("result")]
         public ActionResult<AnalysisResultDto> GetResult(string uuid)
         {
-            AnalysisResultDto analysisResult = AppSession.AnalysisSession.GetAnalysisResult(Guid.Parse(uuid));
-            return analysisResult;
+            return AppSession.AnalysisSession.GetAnalysisResult(Guid.Parse(uuid));
         }
 
         [HttpPut("result/references")]
@@ -91,7 +90,7 @@ namespace Pelteria.NetCore.KestrelApi
         [HttpGet]
         public List<AnalysisDto> GetList()
         {
-            List<AnalysisDto> analysisDtos = analysisService.List()
+            return analysisService.List()
                 .Select(s => new AnalysisDto()
                 {
                     FileFullPath = s.FileFullPath,
@@ -102,8 +101,6 @@ namespace Pelteria.NetCore.KestrelApi
                     EndTime = s.EndTime
                 })
                 .ToList();
-
-            return analysisDtos;
         }
 
         [HttpPost("upload")]
