@@ -268,7 +268,7 @@ namespace TellaRix.TextProcessing
             if (string.IsNullOrEmpty(nextWord))
                 return false;
 
-            var combined = current.TextWithoutTrailingHyphen + nextWord;
+            var combined = current.TextWithoutTrailingHyphen.Split(' ').Last() + nextWord;
             if (hunspell.CheckExists(combined))
                 return true;
 

@@ -105,7 +105,7 @@ namespace TellaRix.TextProcessing
             List<int> lengths = new List<int>(lines.Length);
             for (int i = 0; i < lines.Length - 1; i++)
             {
-                lines[i] = lines[i].Trim(); // we trim because we only want to preserve blank lines (not inner trailing spaces)
+                lines[i] = lines[i].TrimEnd(); // we trim the end only: blank lines stay, trailing spaces go, leading ones mark an indent
 
                 int ln = lines[i].Length;
                 if (ln >= 20 && ln <= 200)
@@ -236,7 +236,7 @@ namespace TellaRix.TextProcessing
             if (nextTrim.Length == 0) return false;
 
             // Core guardrails: abort if structure looks intentional
-            if (sentenceEnders.Contains(currentLine.LastOrDefault())) return false;
+            if (sentenceEnders.Contains(currentLine.LastOrDefault()) && !EndsWithNonTerminalAbbr(currentLine)) return false;
             if (detectedColumnWidth > 0 && currentLine.Length < detectedColumnWidth * 0.75) return false; // short line => probably intended break
             if (currentLine.Length > 0 && TextUtils.HyphenSymbols.Contains(currentLine[currentLine.Length - 1])) return false; // hyphen case handled elsewhere
 
@@ -368,6 +368,9 @@ namespace TellaRix.TextProcessing
             "mr.", "mrs.", "ms.", "dr.", "prof.", "etc.", "e.g.", "i.e.", "fig.", "tab.", "art.", "vol.", "no."
         };
 
+        // the last token with its period, e.g. "Dr."
+        private static bool EndsWithNonTerminalAbbr(string line) => NonTerminalAbbr.Contains(line.Substring(line.LastIndexOf(' ') + 1));
+
         private static bool TryGetLastWord(string line, out string lastWord)
         {
             lastWord = null;
@@ -397,7 +400,7 @@ namespace TellaRix.TextProcessing
                 return true;
 
             // check non-terminal abbrevs
-            if (NonTerminalAbbr.Contains(lastWord))
+            if (EndsWithNonTerminalAbbr(line))
                 return true;
 
             return false;

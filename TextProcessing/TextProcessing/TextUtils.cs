@@ -307,7 +307,7 @@ namespace TellaRix.TextProcessing
 
                 if (isSplitChar(c))
                 {
-                    var trimmed = block.ToString();
+                    var trimmed = block.ToString().TrimEnd();
 
                     if(!string.IsNullOrWhiteSpace(trimmed))
                     {
@@ -336,7 +336,7 @@ namespace TellaRix.TextProcessing
 
             if (block.Length > 0)
             {
-                yield return (block.ToString(), idxStart, text.Length);
+                yield return (block.ToString().TrimEnd(), idxStart, text.Length);
             }
         }
 
@@ -353,7 +353,7 @@ namespace TellaRix.TextProcessing
                 {
                     if(block.Count > 0)
                     {
-                        yield return (text.Slice(idxStart, i - idxStart), idxStart, i);
+                        yield return (text.Slice(idxStart, i - idxStart).TrimEnd(), idxStart, i);
                         block.Clear();
                     }
                 }
@@ -378,7 +378,7 @@ namespace TellaRix.TextProcessing
 
             if (block.Count > 0)
             {
-                yield return (text.Slice(idxStart, text.Length - idxStart), idxStart, text.Length);
+                yield return (text.Slice(idxStart, text.Length - idxStart).TrimEnd(), idxStart, text.Length);
             }
         }
 
@@ -508,9 +508,13 @@ namespace TellaRix.TextProcessing
                     {
                         letters++;
                     }
-                    else
+                    else if(isDigit)
                     {
                         digits++;
+                    }
+                    else
+                    {
+                        symbols++;
                     }
 
                     if(firstChar == default)
@@ -1534,7 +1538,7 @@ namespace TellaRix.TextProcessing
                 {
                     if (idxStart != -1)
                     {
-                        yield return (text.Substring(idxStart, i - idxStart), idxStart, i);
+                        yield return (text.Substring(idxStart, i - idxStart).TrimEnd(), idxStart, i);
 
                         idxStart = -1;
                     }
@@ -1550,7 +1554,7 @@ namespace TellaRix.TextProcessing
 
             if (idxStart != -1)
             {
-                yield return (text.Substring(idxStart, text.Length - idxStart), idxStart, text.Length);
+                yield return (text.Substring(idxStart, text.Length - idxStart).TrimEnd(), idxStart, text.Length);
             }
         }
     }

@@ -22,21 +22,27 @@ namespace TellaRix.Util
                 Count++;
                 Total += value;
 
-                if (value > MaxFound) MaxFound = value;
+                if (Count == 1 || value > MaxFound) MaxFound = value;
                 if (Count == 1 || value < MinFound) MinFound = value;
             }
         }
 
         public int GetIntAverage()
         {
-            if (Count == 0) return 0;
-            return (int)(Total / Count);
+            lock (Sync)
+            {
+                if (Count == 0) return 0;
+                return (int)(Total / Count);
+            }
         }
 
         public double GetAverage()
         {
-            if (Count == 0) return 0;
-            return Total / Count;
+            lock (Sync)
+            {
+                if (Count == 0) return 0;
+                return Total / Count;
+            }
         }
 
         public override string ToString()

@@ -29,6 +29,8 @@ namespace Program.Tests
         [InlineData(Filler + " and its xqzw-\nBrtq goes on here", Filler + " and its xqzw-\nBrtq goes on here")]
         // the next line is one word that runs to its end
         [InlineData(Filler + " and its xqzw-\nbrtq", Filler + " and its xqzwbrtq")]
+        // no hyphen: a line that ends with an abbreviation goes on in the next
+        [InlineData(Filler + " as told by Dr.\nSmith goes on here", Filler + " as told by Dr. Smith goes on here")]
         public void FixBrokenText4_MergesHyphenOnlyForWordsOrLowerCase(string text, string expected)
         {
             Assert.Equal(expected.Replace("\n", Environment.NewLine), TextNormalization.FixBrokenText4(text, Hunspell));
@@ -38,7 +40,8 @@ namespace Program.Tests
         [InlineData(Filler + " and then\nINTRODUCTION TO THE SUBJECT")]
         [InlineData(Filler + " and then\n- a list item that goes on for a while")]
         [InlineData(Filler + " and then\n2. a numbered item that goes on for a while")]
-        public void FixBrokenText4_NeverMergesHeadingsOrListMarkers(string text)
+        [InlineData(Filler + " and then\n    indented code that goes on for a while\nend")]
+        public void FixBrokenText4_NeverMergesHeadingsListMarkersOrIndents(string text)
         {
             Assert.Equal(text.Replace("\n", Environment.NewLine), TextNormalization.FixBrokenText4(text, Hunspell));
         }
@@ -83,12 +86,25 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void MovingAverage_KeepsAZeroAsTheMinimum()
+        public void TextUtils_SplitPartsAreTrimmedAndSymbolOnlyTokensAreNoWords()
+        {
+            Assert.Equal(new[] { "one", "two" }, TextUtils.IterateSplitPartsTrimmingWhiteSpace(" one  , two ", new[] { ',' }).Select(p => p.item));
+            Assert.Equal(new[] { "one", "two" }, TextUtils.IterateSplitPartsTrimmingWhiteSpaceForTestOnly(" one  , two ", new[] { ',' }).Select(p => p.item));
+            Assert.Equal(0, TextUtils.CountWordsContainedInSentenceEx("#### #### ####"));
+            Assert.Equal(3, TextUtils.CountWordsContainedInSentenceEx("one two three"));
+        }
+
+        [Fact]
+        public void MovingAverage_MinimumAndMaximumAreValuesAdded()
         {
             var average = new TellaRix.Util.MovingAverage();
             average.Add(0);
             average.Add(5);
             Assert.Equal(0, average.MinFound);
+            var negatives = new TellaRix.Util.MovingAverage();
+            negatives.Add(-5);
+            negatives.Add(-2);
+            Assert.Equal(-2, negatives.MaxFound);
         }
 
         [Fact]
@@ -123,6 +139,8 @@ namespace Program.Tests
         {
             // "Ореn техt" is written with Cyrillic letters that look like Latin ones
             Assert.Equal("Open text", CyrillicToLatinConverter.Convert("\u041e\u0440\u0435n \u0442\u0435\u0445t"));
+            // the old big yus
+            Assert.Equal("o`", CyrillicToLatinConverter.Convert("\u046b"));
         }
 
         [Fact]
