@@ -219,8 +219,7 @@ namespace Pelteria
             {
                 if (!File.Exists(oldName))
                     return;
-                DeleteFileSafe(newName);
-                File.Move(oldName, newName);
+                File.Move(oldName, newName, true);
             }
             catch (Exception) { };
         }

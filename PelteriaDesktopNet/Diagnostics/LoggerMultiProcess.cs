@@ -14,7 +14,7 @@ namespace Pelteria.Diagnostics
             try
             {
                 logFileMutex.WaitOne(1000);
-                File.AppendAllText(_LogFileName, $"{DateTime.Now:dd/MM/yyyy HH:mm:ss} [{level.ToString()}][{System.Diagnostics.Process.GetCurrentProcess().Id}] {log}\r\n");
+                File.AppendAllText(string.IsNullOrEmpty(fileName) ? _LogFileName : Path.Combine(Def.PelteriaDataFolderUser, fileName), $"{DateTime.Now:dd/MM/yyyy HH:mm:ss} [{level.ToString()}][{System.Diagnostics.Process.GetCurrentProcess().Id}] {log}\r\n");
             }
             catch (Exception)
             {

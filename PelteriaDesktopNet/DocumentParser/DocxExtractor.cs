@@ -25,7 +25,8 @@ namespace Pelteria.DocumentParser
             {
                 cancellationToken.ThrowIfCancellationRequested();
                 var text = new StringBuilder();
-                foreach (var element in paragraph.Descendants())
+                // a paragraph nested in this one (a text box) is a line of its own
+                foreach (var element in paragraph.Descendants().Where(e => e.Ancestors<W.Paragraph>().First() == paragraph))
                 {
                     if (element is W.Text t)
                         text.Append(t.Text);

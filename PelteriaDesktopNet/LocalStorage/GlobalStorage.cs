@@ -102,7 +102,9 @@ namespace Pelteria.LocalStorage
             {
                 // the file may still be being written: give it a moment
                 Thread.Sleep(200);
-                IndexFile(path);
+                // a folder renamed or moved in: its files
+                foreach (var file in Directory.Exists(path) ? Directory.EnumerateFiles(path, "*", SearchOption.AllDirectories) : new[] { path })
+                    IndexFile(file);
             }
             catch (Exception e)
             {
@@ -129,13 +131,14 @@ namespace Pelteria.LocalStorage
                 Logger.Log("Not indexed: " + path + ": " + e.Message);
                 return;
             }
-            Execute("DELETE FROM documents WHERE path = $path", path);
-            Execute("INSERT INTO documents (path, modified, content) VALUES ($path, $modified, $content)", path, modified, text);
+            // one command under the lock: a file indexed by the watcher and the indexing at once keeps one row
+            Execute("DELETE FROM documents WHERE path = $path; INSERT INTO documents (path, modified, content) VALUES ($path, $modified, $content)", path, modified, text);
         }
 
         private void RemoveFile(string path)
         {
-            Execute("DELETE FROM documents WHERE path = $path", path);
+            // a folder's path: the files in it go too
+            Execute($"DELETE FROM documents WHERE path = $path OR substr(path, 1, length($path) + 1) = $path || '{Path.DirectorySeparatorChar}'", path);
         }
 
         private void RemoveMissingFiles()

@@ -20,6 +20,7 @@ namespace Pelteria.NetCore
         readonly AnalyzerService analyzerDBService;
         List<AnalysisTask> analysisTasksToRun = new List<AnalysisTask>();
         StartAnalysisRequestDto CurrentStartedAnalysis;
+        bool indexEventsSubscribed;
         public AnalysisSession()
         {
             CurrentState = new PelteriaStateDto()
@@ -209,19 +210,24 @@ namespace Pelteria.NetCore
                         mr.WaitOne(100);
                     }
                 }
-                GlobalStorage.IndexManagerWorker.OnIndexEnded += (data) =>
+                // once: a restart keeps the handlers that are there
+                if (!indexEventsSubscribed)
                 {
-                    CurrentState.StatusMessage = data;
-                    CurrentState.IsBackendWorking = false;
-                };
-                GlobalStorage.IndexManagerWorker.progress += (v, max) =>
-                {
-                    if (max == 0)
+                    indexEventsSubscribed = true;
+                    GlobalStorage.IndexManagerWorker.OnIndexEnded += (data) =>
                     {
-                        return;
-                    }
-                    CurrentState.StatusMessage = string.Format(GlobalResources.IndexingFile, v, max, Math.Round((double)v / max * 100, 2));
-                };
+                        CurrentState.StatusMessage = data;
+                        CurrentState.IsBackendWorking = false;
+                    };
+                    GlobalStorage.IndexManagerWorker.progress += (v, max) =>
+                    {
+                        if (max == 0)
+                        {
+                            return;
+                        }
+                        CurrentState.StatusMessage = string.Format(GlobalResources.IndexingFile, v, max, Math.Round((double)v / max * 100, 2));
+                    };
+                }
 
                 GlobalStorage.CancellationTokenSource = AppLifetime.CreateLinkedTokenSource();
                 GlobalStorage.IndexManagerWorker.StartIndex(GlobalStorage.CancellationTokenSource.Token);
@@ -250,7 +256,7 @@ namespace Pelteria.NetCore
         }
         internal List<AnalysisDto> ListDB(bool activeOnly)
         {
-            return analysisService.List().Select(s => new AnalysisDto()
+            return analysisService.List().Where(s => !activeOnly || s.Status == AnalysisExecutionStatus.Running).Select(s => new AnalysisDto()
             {
                 FileFullPath = s.FileFullPath,
                 OriginalFileNameOnly = s.OriginalFileNameOnly,

@@ -87,7 +87,7 @@ namespace Pelteria.PlagiarismAnalyzer
 
             if (analysis.Config.SearchLocalFolders)
             {
-                RunStep(analysis, AnalysisStats.AnalysisSteps.CompareLocalDocuments, () =>
+                RunStep(analysis, AnalysisStats.AnalysisSteps.CompareLocalDocuments, abort, () =>
                 {
                     Report(EventType.StatusMessageUpdate, "Comparing with the local documents");
                     var documents = GlobalStorage.IndexManagerWorker.GetDocuments();
@@ -102,12 +102,12 @@ namespace Pelteria.PlagiarismAnalyzer
 
             if (analysis.Config.SearchInternet)
             {
-                RunStep(analysis, AnalysisStats.AnalysisSteps.SearchWeb, () => SearchWeb(task, words, abort, Report));
+                RunStep(analysis, AnalysisStats.AnalysisSteps.SearchWeb, abort, () => SearchWeb(task, words, abort, Report));
             }
 
             if (analysis.Config.EnableAIDetection && !abort.IsAborting)
             {
-                RunStep(analysis, AnalysisStats.AnalysisSteps.AIDetection, () =>
+                RunStep(analysis, AnalysisStats.AnalysisSteps.AIDetection, null, () =>
                 {
                     Report(EventType.AIProgress, "0");
                     new AIDetectionService().Detect(analysis.Result, AppLifetime.Token);
@@ -179,13 +179,14 @@ namespace Pelteria.PlagiarismAnalyzer
                 .ToList();
         }
 
-        private static void RunStep(Analysis analysis, AnalysisStats.AnalysisSteps step, Action run)
+        /// <summary>Runs a step; one that an abort cut short is not completed.</summary>
+        private static void RunStep(Analysis analysis, AnalysisStats.AnalysisSteps step, AbortHandler abort, Action run)
         {
             analysis.Stats.StepsStatus[step] = AnalysisStats.AnalysisStepsStatus.Running;
             try
             {
                 run();
-                analysis.Stats.StepsStatus[step] = AnalysisStats.AnalysisStepsStatus.Completed;
+                analysis.Stats.StepsStatus[step] = abort?.IsAborting == true ? AnalysisStats.AnalysisStepsStatus.Failed : AnalysisStats.AnalysisStepsStatus.Completed;
             }
             catch (Exception e)
             {

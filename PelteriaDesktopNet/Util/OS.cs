@@ -21,10 +21,10 @@ internal static class OS
         {
             return OsFlags.MacOs;
         }
-        else
-            IsLinux();
+        else if (IsLinux())
+            return OsFlags.Linux;
 
-        return OsFlags.Linux;
+        return 0;
     }
 
     public static bool IsOS(OsFlags os) => (GetOS() & os) != 0;

@@ -107,7 +107,7 @@ namespace Pelteria.Util
             startInfo.ArgumentList.Add("-R");
             startInfo.ArgumentList.Add(sourceDir);
             startInfo.ArgumentList.Add(targetDir);
-            var process = Process.Start(startInfo);
+            using var process = Process.Start(startInfo);
             process.WaitForExit();
             return process.ExitCode == 0;
         }

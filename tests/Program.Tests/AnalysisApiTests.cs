@@ -92,6 +92,7 @@ namespace Program.Tests
 
             var started = await client.PostAsJsonAsync("api/analysis/start", new { Content = Essay });
             (await client.PostAsync("api/analysis/abort", null)).EnsureSuccessStatusCode();
+            var uuid = (await started.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("AnalysisUuid").GetString();
 
             JsonElement state = default;
             for (int i = 0; i < 300; i++)
@@ -102,6 +103,8 @@ namespace Program.Tests
                     break;
             }
             Assert.Equal("Analysis aborted", state.GetProperty("StatusMessage").GetString());
+            // the step that the abort cut short is not completed
+            Assert.False(Pelteria.NetCore.AppSession.AnalysisSession.GetAnalysis(Guid.Parse(uuid)).LocalSearchCompleted);
         }
 
         [Fact]

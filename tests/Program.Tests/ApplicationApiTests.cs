@@ -86,26 +86,39 @@ namespace Program.Tests
         public async Task LocalIndex_IndexesAFileDroppedIntoAnIndexedFolder()
         {
             var folder = Directory.CreateTempSubdirectory("pelteria-index").FullName;
+            var sub = Directory.CreateDirectory(Path.Combine(folder, "sub")).FullName;
             using var host = ApiHost.Start();
             var client = host.GetTestClient();
             var settings = await client.GetFromJsonAsync<Dictionary<string, object>>("api/settings");
             settings["LocalSearchIndexFolders"] = new[] { folder };
             (await client.PostAsJsonAsync("api/settings", settings)).EnsureSuccessStatusCode();
 
-            var file = Path.Combine(folder, "dropped.txt");
+            var file = Path.Combine(sub, "dropped.txt");
             File.WriteAllText(file, "a zebra of the index");
+            Assert.Equal(new[] { file }, await Indexed(file));
 
-            string indexed = null;
-            for (int i = 0; i < 100 && indexed == null; i++)
+            // a renamed subfolder: its file under the new path only
+            Directory.Move(sub, Path.Combine(folder, "renamed"));
+            var moved = Path.Combine(folder, "renamed", "dropped.txt");
+            Assert.Equal(new[] { moved }, await Indexed(moved));
+
+            async Task<List<string>> Indexed(string expected)
             {
-                await Task.Delay(100);
-                using var connection = new SqliteConnection("Data Source=" + Paths.Def.DefaultLocalFTSDatabase);
-                connection.Open();
-                using var command = connection.CreateCommand();
-                command.CommandText = "SELECT path FROM documents WHERE documents MATCH 'zebra'";
-                indexed = command.ExecuteScalar() as string;
+                var indexed = new List<string>();
+                for (int i = 0; i < 100 && !indexed.SequenceEqual(new[] { expected }); i++)
+                {
+                    await Task.Delay(100);
+                    indexed.Clear();
+                    using var connection = new SqliteConnection("Data Source=" + Paths.Def.DefaultLocalFTSDatabase);
+                    connection.Open();
+                    using var command = connection.CreateCommand();
+                    command.CommandText = "SELECT path FROM documents WHERE documents MATCH 'zebra'";
+                    using var reader = command.ExecuteReader();
+                    while (reader.Read())
+                        indexed.Add(reader.GetString(0));
+                }
+                return indexed;
             }
-            Assert.Equal(file, indexed);
         }
     }
 }

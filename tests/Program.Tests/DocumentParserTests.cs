@@ -96,8 +96,9 @@ namespace Program.Tests
                     using (var docx = WordprocessingDocument.Create(stream, WordprocessingDocumentType.Document))
                     {
                         docx.AddMainDocumentPart().Document = new Document(new Body(
-                            new Paragraph(new Run(new Text("Plágio ") { Space = SpaceProcessingModeValues.Preserve }), new Run(new Text("acadêmico é grave."))),
-                            new Paragraph(new Run(new Text(Second)))));
+                            new Paragraph(new Run(new Text("Plágio ") { Space = SpaceProcessingModeValues.Preserve }), new Run(new Text("acadêmico é grave.")),
+                                // a text box in the paragraph: its own paragraph is a line of its own
+                                new Run(new Picture(new DocumentFormat.OpenXml.Vml.Shape(new DocumentFormat.OpenXml.Vml.TextBox(new TextBoxContent(new Paragraph(new Run(new Text(Second)))))))))));
                     }
                     break;
                 case ".odt":

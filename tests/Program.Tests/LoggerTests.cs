@@ -27,5 +27,13 @@ namespace Program.Tests
             Assert.Contains("[W]  proxy slow", log);
             Assert.DoesNotContain("debug detail", log);
         }
+
+        [Fact]
+        public void MultiProcessLogger_WritesToTheFileNamed()
+        {
+            new LoggerMultiProcess(Path.GetTempFileName()).Log("to the named file", LogLevel.Info, "log-named.txt");
+
+            Assert.Contains("to the named file", File.ReadAllText(Path.Combine(Pelteria.Paths.Def.PelteriaDataFolderUser, "log-named.txt")));
+        }
     }
 }

@@ -53,5 +53,12 @@ namespace Program.Tests
             Assert.True(analysis.WebSearchCompleted);
             Assert.True(analysis.AICompleted);
         }
+
+        [Fact]
+        public void GetIndexFirstOccurrence_FindsAWordAtTheStartOfTheSentence()
+        {
+            Assert.Equal(0, UrlNormalizer.GetIndexFirstOccurrence("search the web", out var word, "web", "search"));
+            Assert.Equal("search", word);
+        }
     }
 }

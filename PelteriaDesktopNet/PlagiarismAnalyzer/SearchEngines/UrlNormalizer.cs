@@ -66,9 +66,9 @@ namespace Pelteria.PlagiarismAnalyzer.SearchEngines
             foreach (var s in search)
             {
                 int index = sentence.IndexOf(s);
-                if (index > 0)
+                if (index >= 0)
                 {
-                    if (indexFound < 1)
+                    if (indexFound < 0)
                     {
                         indexFound = index;
                         wf = s;
